@@ -1,0 +1,7 @@
+using ElroTor.Views.CustomControls;
+
+namespace ElroTor.Views;
+
+public partial class HomeView : CaruselPage
+{
+}

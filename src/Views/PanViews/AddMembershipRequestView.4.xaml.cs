@@ -1,0 +1,22 @@
+using ElroTor.Models.MemberModels;
+using ElroTor.Models;
+using ElroTor.Resources.Strings;
+using ElroTor.Services;
+using ElroTor.ViewModels.PanViewModels;
+using ElroTor.Views.ContentPopups;
+using Microsoft.Maui.Controls;
+
+namespace ElroTor.Views.PanViews;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class AddMembershipRequestView : ContentPage
+{
+	/// <summary>
+	/// Builds the page from its markup, compiled ahead of time by the XamlCompilation attribute.
+	/// </summary>
+	public AddMembershipRequestView()
+	{
+		// Must run first; named controls from the markup are null until this returns.
+		InitializeComponent();
+	}
+}

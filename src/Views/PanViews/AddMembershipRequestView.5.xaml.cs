@@ -1,0 +1,16 @@
+using CommunityToolkit.Maui.Alerts;
+using CommunityToolkit.Maui.Core;
+using ElroTor.Functions;
+using ElroTor.Models;
+using Mopups.Pages;
+using Mopups.Services;
+using Newtonsoft.Json;
+using Mopups.Interfaces;
+using Microsoft.Maui.Controls;
+namespace ElroTor.Views.PanViews;
+
+#nullable disable
+
+public partial class AddMembershipRequestView : ContentPage
+{
+}

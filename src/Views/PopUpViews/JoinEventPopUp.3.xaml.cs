@@ -1,0 +1,7 @@
+using Microsoft.Maui.Controls;
+
+namespace ElroTor.Views.PopUpViews;
+
+public partial class JoinEventPopUp : ContentPage
+{
+}
