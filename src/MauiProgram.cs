@@ -35,8 +35,10 @@ public static class MauiProgram
 			{
 				// Every CollectionView and ScrollView in the app is rendered by these custom
 				// handlers instead of the default ones.
+#if ANDROID
 				handlers.AddHandler<CollectionView, Services.AndroidCollectionView.CustomCollectionViewHandler>();
 				handlers.AddHandler<ScrollView, Services.AndroidCollectionView.CustomScrollView>();
+#endif
 			}).ConfigureMopups()
 			.ConfigureFonts(fonts =>
 			{
@@ -100,6 +102,7 @@ public static class MauiProgram
 	
 	static void SetUI()
 	{
+#if ANDROID
 		// A transparent background tint hides the Android underline drawn under each Entry.
 		EntryHandler.Mapper.AppendToMapping("NoUnderline", (h, v) =>
 		{
@@ -112,6 +115,7 @@ public static class MauiProgram
 			h.PlatformView.BackgroundTintList =
 				Android.Content.Res.ColorStateList.ValueOf(Colors.Transparent.ToAndroid());
 		});
+#endif
 	}
 	
 	/// <summary>

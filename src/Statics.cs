@@ -3,7 +3,7 @@ using System.Security;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Mvvm.Messaging;
-using ElroTor.Helper.Messages;
+using ElroTor.Helpers;
 using Microsoft.Maui.Controls.Shapes;
 using ElroTor.Models;
 using ElroTor.Services;

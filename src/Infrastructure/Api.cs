@@ -1,4 +1,3 @@
-using static ElroTor.Settings;
 
 namespace ElroTor.Infrastructure
 {

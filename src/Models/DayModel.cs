@@ -5,6 +5,7 @@ using System;
 
 namespace ElroTor.Models
 {
+    using Resources = ElroTor.Services.Resources;
     public partial class DayModel : ObservableObject
     {
 

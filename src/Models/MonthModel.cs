@@ -7,6 +7,7 @@ using Color = Microsoft.Maui.Graphics.Color;
 using Colors = Microsoft.Maui.Graphics.Colors;
 
 namespace ElroTor.Models;
+using Resources = ElroTor.Services.Resources;
 
 public partial class MonthModel : ObservableObject
 {

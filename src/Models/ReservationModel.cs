@@ -7,6 +7,7 @@ using ElroTor.Services;
 using ElroTor.ViewModels;
 
 namespace ElroTor.Models;
+using Resources = ElroTor.Services.Resources;
 
 public partial class ReservationModel : ObservableObject
 {

@@ -2,7 +2,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using ElroTor.Helpers;
 using ElroTor.Infrastructure;
-using ElroTor.Resources.Strings;
+using ElroTor.Resources.Language;
 using ElroTor.Services;
 
 namespace ElroTor.ViewModels;

@@ -1,7 +1,6 @@
 using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using ElroTor.Enums;
 using ElroTor.Helpers;
 using ElroTor.Infrastructure;
 using ElroTor.Models;
@@ -16,6 +15,7 @@ using System.Collections.ObjectModel;
 using System.Net;
 using System.Text.RegularExpressions;
 using static ElroTor.Services.ShowDialog;
+using Type = ElroTor.Services.ShowDialog.Type;
 
 namespace ElroTor.ViewModels
 {

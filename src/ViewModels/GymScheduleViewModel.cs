@@ -3,7 +3,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using ElroTor.Infrastructure;
 using ElroTor.Models;
-using ElroTor.Resources.Strings;
+using ElroTor.Resources.Language;
 using ElroTor.Services;
 using ElroTor.Views.CustomControls;
 using ElroTor.Views.PanViews;

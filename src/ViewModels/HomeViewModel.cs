@@ -5,7 +5,6 @@ using ElroTor.Infrastructure;
 using ElroTor.Models;
 using ElroTor.Services;
 using ElroTor.Services.BrightnessService;
-using ElroTor.Services.PhotoService;
 using ElroTor.Views;
 using ElroTor.Views.CustomControls;
 using Microsoft.Maui;
@@ -21,6 +20,7 @@ using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Core.Extensions;
 using G = Microsoft.Maui.Controls.Grid;
 namespace ElroTor.ViewModels;
+using Resources = ElroTor.Services.Resources;
 
 public partial class HomeViewModel : ObservableObject
 {

@@ -1,10 +1,9 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using ElroTor.Extensions;
+using Microsoft.Maui.Platform;
 using ElroTor.Helpers;
 using ElroTor.Infrastructure;
 using ElroTor.Models;
-using ElroTor.ServiceInfrastructure;
 using ElroTor.Services;
 using ElroTor.Views;
 using Microsoft.Maui.ApplicationModel;

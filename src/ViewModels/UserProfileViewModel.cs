@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Input;
 using ElroTor.Helpers;
 using ElroTor.Infrastructure;
 using ElroTor.Models;
-using ElroTor.Resources.Themes;
 using ElroTor.Services;
 using ElroTor.Views;
 using ElroTor.Views.PanViews;

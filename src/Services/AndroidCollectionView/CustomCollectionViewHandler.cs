@@ -1,3 +1,4 @@
+#if ANDROID
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
 using ElroTor.Models;
@@ -148,3 +149,5 @@ public class ExtendScrollEventArgs : System.EventArgs
     }
 }
 #endregion
+
+#endif

@@ -1,6 +1,6 @@
 using CommunityToolkit.Maui.Core.Extensions;
 using ElroTor.Services;
-using ElroTor.Views.Popups;
+using ElroTor.Views.PopUpViews;
 using System.Threading.Tasks;
 
 namespace ElroTor.Views.CustomControls;

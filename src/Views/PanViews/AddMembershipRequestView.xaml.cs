@@ -3,7 +3,6 @@ using ElroTor.Services;
 using ElroTor.ViewModels;
 using Microsoft.Maui.Controls.Shapes;
 using static Android.Icu.Text.ListFormatter;
-using static ElroTor.Core.APIClasses.UserResponse;
 
 namespace ElroTor.Views.PanViews;
 

@@ -2,7 +2,7 @@ using AlohaKit.Animations;
 using CommunityToolkit.Mvvm.Input;
 using ElroTor.Models;
 using ElroTor.Services;
-using ElroTor.Views.ViewModels;
+using ElroTor.ViewModels;
 
 namespace ElroTor.Views.PanViews;
 

@@ -1,5 +1,4 @@
 using Mopups.Services;
-using ElroTor.Extensions;
 
 namespace ElroTor.Views.PopUpViews;
 

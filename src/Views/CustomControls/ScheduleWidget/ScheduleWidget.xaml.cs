@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using CommunityToolkit.Maui.Core.Extensions;
 using ElroTor.Helpers;
 using ElroTor.Models;
-using Statics = ElroTor.Helpers.Statics;
+using Statics = ElroTor.Statics;
 
 public partial class ScheduleWidget : ContentView
 {

@@ -1,0 +1,15 @@
+// Stand-in for AlohaKit.Animations: the FlipAnimation type whose FlipDirection the app passes to its own Animations.Flip helper.
+namespace AlohaKit.Animations
+{
+	public class FlipAnimation
+	{
+		/// <summary>Left and Right as in AlohaKit; RightToLeft is the app's own value (MembershipViewPan).</summary>
+		public enum FlipDirection { Left, Right, RightToLeft }
+	}
+}
+
+namespace AlohaKit.Animations.Enums
+{
+	/// <summary>Anchors the namespace, which the app imports without using anything from it.</summary>
+	public static class EnumsNamespace { }
+}

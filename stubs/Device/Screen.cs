@@ -1,0 +1,265 @@
+// Stands in for the phone (an Android device and its host): its display and touch screen. The top page is drawn
+// as indented text, each element a user can tap or type into numbered; input commands act on those numbers.
+using System.Collections;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Text.RegularExpressions;
+using Microsoft.Maui.Controls.Shapes;
+
+namespace ElroTor.Device;
+
+public sealed partial class Phone
+{
+	sealed class Target
+	{
+		public string Text;
+		public Action Tap, LongPress;
+		public Action<string> Type;
+	}
+
+	List<Target> targets = new();
+	readonly List<WebView> webViews = new();
+	StringBuilder sb;
+	bool inert;
+	readonly ConditionalWeakTable<BindableObject, Dictionary<object, (DataTemplate Template, View View)>> itemViews = new();
+
+	/// <summary>The screen as text: the top page, its alert, recent toasts. Numbers in brackets are what tap/type take.</summary>
+	public string Screen()
+	{
+		Sync();
+		var screen = ui.Run(Render);
+		if (loading > 0) { Sync(); screen = ui.Run(Render); }
+		return screen;
+	}
+
+	string Render()
+	{
+		sb = new StringBuilder();
+		targets = new();
+		webViews.Clear();
+		var page = TopPage();
+		inert = alerts.Count > 0;
+		sb.AppendLine("== " + (page == null ? "(nothing on the screen)" : page.Title is { Length: > 0 } t ? t : page.GetType().Name) + " ==");
+		if (page != null) Children(page, 1);
+		inert = false;
+		if (alerts.Count > 0)
+		{
+			var a = alerts[0];
+			sb.AppendLine("-- alert: " + string.Join(" / ", new[] { a.Title, a.Message }.Where(s => !string.IsNullOrEmpty(s))));
+			if (a.Prompt) Line(1, $"entry {Quote(a.Text, a.Placeholder)}", new Target { Type = s => a.Text = s });
+			for (int i = 0; i < a.Buttons.Length; i++) { int n = i; Line(1, $"button \"{a.Buttons[i]}\"", new Target { Text = a.Buttons[i], Tap = () => Answer(a, n) }); }
+		}
+		lock (events) foreach (var e in events.Where(e => e.At > DateTime.Now.AddSeconds(-3.5))) sb.AppendLine("-- " + e.Text);
+		return sb.ToString();
+	}
+
+	Target Find(string what)
+	{
+		Render();
+		if (int.TryParse(what, out var n)) return n >= 1 && n <= targets.Count ? targets[n - 1] : throw new ArgumentException($"no element [{what}] on the screen");
+		return targets.FirstOrDefault(t => string.Equals(t.Text?.Trim(), what, StringComparison.OrdinalIgnoreCase))
+			?? targets.FirstOrDefault(t => t.Text?.Contains(what, StringComparison.OrdinalIgnoreCase) == true)
+			?? throw new ArgumentException($"nothing tappable shows \"{what}\"");
+	}
+
+	/// <summary>Writes one line; a target gets the next number, and as text its line and the lines under it.</summary>
+	void Line(int depth, string text, Target target = null)
+	{
+		if (target != null && !inert) { target.Text ??= numbers.Replace(text, ""); targets.Add(target); text = $"[{targets.Count}] {text}"; }
+		sb.Append(' ', depth * 2).AppendLine(text);
+	}
+
+	static readonly Regex numbers = new(@"\[\d+\] |[""\r]");
+	void Nest(Target target, int start, Action children)
+	{
+		children();
+		if (target != null && !inert) target.Text = Regex.Replace(numbers.Replace(sb.ToString(start, sb.Length - start), ""), @"\s+", " ").Trim();
+	}
+
+	// Icon fonts draw private-use characters: a user sees a symbol, not text.
+	static string Clean(string s) => s == null ? null : Regex.Replace(s, @"[\uE000-\uF8FF]", "").Trim();
+	static string Quote(string text, string placeholder) => !string.IsNullOrEmpty(text) ? $"\"{text}\"" : $"({placeholder})";
+
+	void Children(Element e, int depth)
+	{
+		if (e is IVisualTreeElement v) foreach (var c in v.GetVisualChildren()) if (c is Element child) Walk(child, depth);
+	}
+
+	void Walk(Element e, int depth)
+	{
+		if (e is VisualElement ve && (!ve.IsVisible || ve.Opacity <= 0.01)) return;
+		string text = null;
+		Target target = null;
+		bool leaf = true;
+		switch (e)
+		{
+			case Label l:
+				text = Clean(l.FormattedText is { } f ? string.Concat(f.Spans.Select(s => s.Text)) : l.Text);
+				break;
+			case Button b:
+				text = $"button \"{Clean(b.Text)}\"";
+				target = Press(b, Clean(b.Text));
+				break;
+			case ImageButton ib:
+				text = "image button " + File(ib.Source);
+				target = Press(ib, File(ib.Source));
+				break;
+			case InputView iv when iv is Entry or Editor or SearchBar:
+				var shown = iv is Entry { IsPassword: true } && !string.IsNullOrEmpty(iv.Text) ? new string('•', iv.Text.Length) : iv.Text;
+				text = $"{iv.GetType().Name.ToLowerInvariant()} {Quote(shown, iv.Placeholder)}";
+				target = new Target { Text = iv.Text is { Length: > 0 } ? iv.Text : iv.Placeholder, Type = s => Enter(iv, s), Tap = () => ((IView)iv).IsFocused = true };
+				break;
+			case Switch sw:
+				text = "switch " + (sw.IsToggled ? "on" : "off");
+				target = new Target { Tap = () => sw.IsToggled = !sw.IsToggled };
+				break;
+			case CheckBox cb:
+				text = "checkbox " + (cb.IsChecked ? "[x]" : "[ ]");
+				target = new Target { Tap = () => cb.IsChecked = !cb.IsChecked };
+				break;
+			case RadioButton rb:
+				text = "radio " + (rb.IsChecked ? "(o) " : "( ) ") + (rb.Content is string rs ? rs : "");
+				target = new Target { Tap = () => rb.IsChecked = true };
+				leaf = rb.Content is string;
+				break;
+			case DatePicker dp:
+				text = $"date {dp.Date:yyyy-MM-dd}";
+				target = new Target { Type = s => dp.Date = DateTime.Parse(s) };
+				break;
+			case TimePicker tp:
+				text = $"time {tp.Time:hh\\:mm}";
+				target = new Target { Type = s => tp.Time = TimeSpan.Parse(s) };
+				break;
+			case Picker pk:
+				var names = pk.Items.ToList();
+				text = $"picker {Quote(pk.SelectedIndex >= 0 && pk.SelectedIndex < names.Count ? names[pk.SelectedIndex] : null, pk.Title)} [{string.Join(" | ", names)}]";
+				target = new Target { Type = s => pk.SelectedIndex = int.TryParse(s, out var i) ? i - 1 : names.FindIndex(x => string.Equals(x, s, StringComparison.OrdinalIgnoreCase)) };
+				break;
+			case Image img:
+				text = File(img.Source) is { Length: > 0 } file ? "image " + file : null;
+				break;
+			case ActivityIndicator ai:
+				text = ai.IsRunning ? "(loading...)" : null;
+				break;
+			case WebView w:
+				webViews.Add(w);
+				Web(w, depth);
+				return;
+			case ItemsView items:
+				Items(items, depth);
+				return;
+			case BoxView or Shape or ProgressBar:
+				return;
+			default:
+				leaf = false;
+				if (e.GetType().Name == "BarcodeGeneratorView") { text = "QR code: " + e.GetType().GetProperty("Value")?.GetValue(e); leaf = true; }
+				break;
+		}
+		if (target == null && e is View view && Gesture(view) is { } g) { target = g; text ??= view.GetType().Name; }
+		if (target != null && e is VisualElement { IsEnabled: false }) { target = null; text += " (disabled)"; }
+		if (!string.IsNullOrEmpty(text)) Line(depth, text, target);
+		int start = sb.Length;
+		if (!leaf) Nest(target, start, () => Children(e, text == null ? depth : depth + 1));
+	}
+
+	static string File(ImageSource source) => source is FileImageSource f ? System.IO.Path.GetFileName(f.File) : null;
+
+	static Target Press(IButton b, string text) => new() { Text = text, Tap = () => { b.Pressed(); b.Released(); b.Clicked(); } };
+
+	static void Enter(InputView iv, string s)
+	{
+		((IView)iv).IsFocused = true;
+		iv.Text = s;
+		if (iv is IEntry entry) entry.Completed();
+		if (iv is ISearchBar search) search.SearchButtonPressed();
+		((IView)iv).IsFocused = false;
+	}
+
+	/// <summary>Tap gestures and the toolkit's touch behaviour: a tap runs them as Android's touch would.</summary>
+	static Target Gesture(View v)
+	{
+		if (v.InputTransparent) return null;
+		var taps = v.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+		var touch = v.Behaviors.Where(b => b.GetType().GetMethod("SimulateTap") != null).ToList();
+		if (taps.Count == 0 && touch.Count == 0) return null;
+		return new Target
+		{
+			Tap = () =>
+			{
+				foreach (var t in taps) typeof(TapGestureRecognizer).GetMethod("SendTapped", Any).Invoke(t, new object[] { v, null });
+				foreach (var b in touch) b.GetType().GetMethod("SimulateTap").Invoke(b, null);
+			},
+			LongPress = touch.Count == 0 ? null : () => { foreach (var b in touch) b.GetType().GetMethod("SimulateLongPress")?.Invoke(b, null); }
+		};
+	}
+
+	// Lists and carousels: each item drawn from its template with the item as binding context, as the platform list does.
+	void Items(ItemsView items, int depth)
+	{
+		var cache = itemViews.GetOrCreateValue(items);
+		var seen = new Dictionary<object, (DataTemplate, View)>(ReferenceEqualityComparer.Instance);
+		void Draw(object item, DataTemplate template, int d, Target target = null)
+		{
+			if (item == null) return;
+			if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, items);
+			View view = item as View;
+			if (template != null && !(cache.TryGetValue(item, out var old) && old.Template == template && (view = old.View) != null))
+			{
+				var content = template.CreateContent();
+				view = content as View ?? (content as ViewCell)?.View;
+				if (view == null) return;
+				view.BindingContext = item;
+				view.Parent = items;
+			}
+			seen[item] = (template, view);
+			if (target != null) Line(d++, "item" + (IsSelected(items, item) ? " (selected)" : ""), target);
+			int start = sb.Length;
+			if (view != null) Nest(target, start, () => Walk(view, d));
+			else Line(d, item.ToString());
+		}
+		if (items is StructuredItemsView s) Draw(s.Header, s.HeaderTemplate, depth);
+		var source = items.ItemsSource?.Cast<object>().ToList() ?? new();
+		var grouped = items is GroupableItemsView { IsGrouped: true } gv ? gv : null;
+		if (items is CarouselView cv && source.Count > 0)
+		{
+			int at = Math.Clamp(source.IndexOf(cv.CurrentItem), 0, source.Count - 1);
+			Line(depth, $"carousel {at + 1} of {source.Count}");
+			source = new() { source[at] };
+		}
+		foreach (var item in source)
+		{
+			if (grouped != null)
+			{
+				Draw(item, grouped.GroupHeaderTemplate, depth);
+				foreach (var child in (item as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>()) Draw(child, items.ItemTemplate, depth, Select(items, child));
+			}
+			else Draw(item, items.ItemTemplate, depth, Select(items, item));
+		}
+		if (source.Count == 0)
+		{
+			if (items.EmptyView is string empty) Line(depth, empty);
+			else Draw(items.EmptyView, items.EmptyViewTemplate, depth);
+		}
+		if (items is StructuredItemsView f) Draw(f.Footer, f.FooterTemplate, depth);
+		cache.Clear();
+		foreach (var kv in seen) cache[kv.Key] = kv.Value;
+	}
+
+	static bool IsSelected(ItemsView items, object item) =>
+		items is SelectableItemsView s && (Equals(s.SelectedItem, item) || s.SelectedItems?.Contains(item) == true);
+
+	/// <summary>Selecting an item sets SelectedItem(s); MAUI then raises SelectionChanged and runs SelectionChangedCommand.</summary>
+	static Target Select(ItemsView items, object item)
+	{
+		if (items is not SelectableItemsView s || s.SelectionMode == SelectionMode.None) return null;
+		return new Target
+		{
+			Tap = () =>
+			{
+				if (s.SelectionMode == SelectionMode.Single) s.SelectedItem = item;
+				else if (s.SelectedItems.Contains(item)) s.SelectedItems.Remove(item);
+				else s.SelectedItems.Add(item);
+			}
+		};
+	}
+}
