@@ -1,10 +1,6 @@
 using AlohaKit.Animations;
-using AlohaKit.Animations.Enums;
 using Android.Views;
-using ElroTor.Resources.Languages;
-using ElroTor.Resources.Styles;
 using ElroTor.Services;
-using ElroTor.Storage;
 using ElroTor.ViewModels;
 using Newtonsoft.Json;
 using ZXing;

@@ -17,6 +17,8 @@ namespace ElroTor.Views
         public ExplorMembershipView(ExplorMembershipViewModel vm)
         {
             InitializeComponent();
+            // The visit list's item template is built in code (ExplorMembershipView.cs).
+            cvVisits.ItemTemplate = LoadDataTemplate();
             // Set after InitializeComponent so XAML bindings resolve against the view model once
             // the controls exist.
             BindingContext = vm;

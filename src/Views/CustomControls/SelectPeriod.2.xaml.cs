@@ -5,14 +5,6 @@ namespace ElroTor.Views.CustomControls;
 
 public partial class SelectPeriod : ContentPage
 {
-	public SelectPeriod()
-	{
-		InitializeComponent();
-		// Sets the theme for the whole app, not only this page.
-		Application.Current.UserAppTheme = AppTheme.Light;
-		BindingContext = new FilterViewModel();
-    }
-
 	private DataTemplate CreateMonthTemplate()
 	{
 		return new DataTemplate(() =>

@@ -8,13 +8,6 @@ namespace ElroTor.Views.PanViews;
 
 public partial class AddMembershipRequestView : ContentPage
 {
-    public AddMembershipRequestView()
-    {
-        InitializeComponent();
-        // The page builds its own view model. Each handler checks the type first, so handlers do
-        // nothing if the binding context is replaced.
-        BindingContext = new AddMembershipRequestViewModel();
-    }
     private void OnCloseClicked(object sender, EventArgs e)
     {
         if (BindingContext is AddMembershipRequestViewModel viewModel)
@@ -57,11 +50,6 @@ public partial class AddMembershipRequestView : ContentPage
         if (BindingContext is AddMembershipRequestViewModel viewModel)
         {
             viewModel.IsMembershipExpanded = !viewModel.IsMembershipExpanded;
-            // Expanding with an empty search box prefills it with the selected membership's name,
-            // which stays null if nothing is selected or the list is null. Collapsing with text in
-            // the box applies the filter instead.
-            if (viewModel.IsMembershipExpanded && string.IsNullOrEmpty(viewModel.TextMembership)) viewModel.TextMembership = viewModel.MembershipsList?.FirstOrDefault(m => m.IsSelected)?.Name;
-            else if (!viewModel.IsMembershipExpanded && !string.IsNullOrEmpty(viewModel.TextMembership)) viewModel.FilteredMemberShips();
         }
     }
 
@@ -70,9 +58,6 @@ public partial class AddMembershipRequestView : ContentPage
         if (BindingContext is AddMembershipRequestViewModel viewModel)
         {
             viewModel.IsTypesExpanded = !viewModel.IsTypesExpanded;
-            // Same prefill-or-filter rule as the membership list, applied to types.
-            if (viewModel.IsTypesExpanded && string.IsNullOrEmpty(viewModel.TextType)) viewModel.TextType = viewModel.Types?.FirstOrDefault(m => m.IsSelected)?.Name;
-            else if (!viewModel.IsTypesExpanded && !string.IsNullOrEmpty(viewModel.TextType)) viewModel.FilteredTypes();
         }
     }
 
@@ -81,9 +66,6 @@ public partial class AddMembershipRequestView : ContentPage
         if (BindingContext is AddMembershipRequestViewModel viewModel)
         {
             viewModel.IsRecurringDatesExpanded = !viewModel.IsRecurringDatesExpanded;
-            // Same prefill-or-filter rule, applied to recurring dates.
-            if (viewModel.IsRecurringDatesExpanded && string.IsNullOrEmpty(viewModel.TextDate)) viewModel.TextDate = viewModel.RecurringDates?.FirstOrDefault(m => m.IsSelected)?.Name;
-            else if (!viewModel.IsRecurringDatesExpanded && !string.IsNullOrEmpty(viewModel.TextDate)) viewModel.FilteredRecurringDates();
         }
     }
 

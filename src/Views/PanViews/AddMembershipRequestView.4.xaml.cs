@@ -1,9 +1,6 @@
-using ElroTor.Models.MemberModels;
 using ElroTor.Models;
-using ElroTor.Resources.Strings;
+using ElroTor.Resources.Language;
 using ElroTor.Services;
-using ElroTor.ViewModels.PanViewModels;
-using ElroTor.Views.ContentPopups;
 using Microsoft.Maui.Controls;
 
 namespace ElroTor.Views.PanViews;

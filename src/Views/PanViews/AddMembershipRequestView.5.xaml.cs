@@ -1,6 +1,5 @@
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;
-using ElroTor.Functions;
 using ElroTor.Models;
 using Mopups.Pages;
 using Mopups.Services;
