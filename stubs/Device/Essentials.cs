@@ -30,11 +30,9 @@ sealed class Essentials : IPreferences, IAppInfo, IConnectivity, IBattery, IFile
 
 	public void Install()
 	{
-		foreach (var (type, method) in new[] { (typeof(Preferences), "SetDefault"), (typeof(AppInfo), "SetCurrent"), (typeof(Connectivity), "SetCurrent"),
-			(typeof(Battery), "SetDefault"), (typeof(FileSystem), "SetCurrent"), (typeof(Launcher), "SetDefault"), (typeof(Browser), "SetDefault"),
-			(typeof(Share), "SetDefault"), (typeof(Clipboard), "SetDefault"), (typeof(HapticFeedback), "SetDefault"),
-			(typeof(DeviceDisplay), "SetCurrent"), (typeof(DeviceInfo), "SetCurrent") })
-			type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, new object[] { this });
+		foreach (var type in new[] { typeof(Preferences), typeof(AppInfo), typeof(Connectivity), typeof(Battery), typeof(FileSystem), typeof(Launcher),
+			typeof(Browser), typeof(Share), typeof(Clipboard), typeof(HapticFeedback), typeof(DeviceDisplay), typeof(DeviceInfo) })
+			(type.GetMethod("SetDefault", BindingFlags.Static | BindingFlags.NonPublic) ?? type.GetMethod("SetCurrent", BindingFlags.Static | BindingFlags.NonPublic)).Invoke(null, new object[] { this });
 	}
 
 	public Action<string> Recorded;

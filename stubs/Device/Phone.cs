@@ -17,15 +17,16 @@ public sealed partial class Phone : IDisposable
 	readonly Essentials device;
 	readonly List<Alert> alerts = new();
 	readonly List<(DateTime At, string Text)> events = new();
-	IServiceProvider services;
 	public Window Window { get; private set; }
-	public Application App => (Application)Window?.Parent ?? Application.Current;
-	/// <summary>Data folder: preferences and the app's files; kept across restarts.</summary>
+	/// <summary>Data folder (ELROTOR_DATA): preferences and the app's files; kept across restarts.</summary>
 	public string DataFolder { get; }
-	/// <summary>Crashes on the UI thread, toasts, and what the app opened, shared or copied, oldest first.</summary>
+	/// <summary>Exceptions the app left unhandled on the UI thread (a real phone would have closed the app).</summary>
 	public List<string> Errors { get; } = new();
+	/// <summary>What the app handed to the rest of the phone: "opened: URL", "browser: URL", "shared: ...", "copied: ...", "settings: ...".</summary>
 	public IReadOnlyList<string> Outside => device.Outside;
+	/// <summary>Every toast shown, oldest first.</summary>
 	public List<string> Toasts { get; } = new();
+	/// <summary>Set by the `quit` command.</summary>
 	public bool Quit { get; private set; }
 
 	public Phone(string dataFolder = null)
@@ -47,8 +48,7 @@ public sealed partial class Phone : IDisposable
 	/// <summary>Host part of an app start: a MAUI context over the app's services, the window and its alert seam.</summary>
 	void CreateWindow(Application app, IServiceProvider appServices)
 	{
-		services = new Services(this, appServices);
-		var context = new Context(services);
+		var context = new Context(new Services(this, appServices));
 		if (((IElement)app).Handler == null) ((IElement)app).Handler = new HostHandler(context);
 		var window = (Window)((IApplication)app).CreateWindow(new ActivationState(context));
 		((IElement)window).Handler = new HostHandler(context);
@@ -64,18 +64,19 @@ public sealed partial class Phone : IDisposable
 		lock (events) events.RemoveAll(e => e.At < DateTime.Now.AddSeconds(-3.5));
 		switch (parts[0].ToLowerInvariant())
 		{
-			case "tap": ui.Run(() => Find(rest).Tap()); break;
+			case "tap": ui.Run(() => (Find(rest).Tap ?? throw new InvalidOperationException($"[{rest}] takes `type {rest} value`"))()); break;
 			case "longpress": ui.Run(() => (Find(rest).LongPress ?? throw new InvalidOperationException("no long press on " + rest))()); break;
 			case "type":
 				var t = rest.Split(' ', 2);
 				ui.Run(() => (Find(t[0]).Type ?? throw new InvalidOperationException("nothing to type into at " + t[0]))(t.Length > 1 ? t[1] : ""));
 				break;
 			case "back": ui.Run(Back); break;
+			case "swipe": ui.Run(() => Swipe(rest)); break;
 			case "go": ui.Run(() => Go(rest)); break;
 			case "notify": Notify(rest); break;
 			case "wait": Thread.Sleep(int.Parse(rest)); break;
 			case "quit": Quit = true; return;
-			default: throw new ArgumentException("unknown command: " + parts[0] + " (tap N|text, longpress N, type N text, back, go URL, notify [tap] key=value..., wait MS, quit)");
+			default: throw new ArgumentException("unknown command: " + parts[0] + " (tap N|text, longpress N, type N text, back, swipe left|right, go URL, notify [tap] key=value..., wait MS, quit)");
 		}
 		Sync();
 	}
@@ -135,8 +136,6 @@ public sealed partial class Phone : IDisposable
 			{
 				case Shell s: Add(s.CurrentPage); foreach (var q in s.Navigation.NavigationStack) Add(q); break;
 				case NavigationPage n: foreach (var q in n.Navigation.NavigationStack) Add(q); break;
-				case FlyoutPage f: Add(f.Detail); break;
-				case TabbedPage t: Add(t.CurrentPage); break;
 			}
 		}
 		if (Window != null) { Add(Window.Page); foreach (var m in Window.Navigation.ModalStack) Add(m); }
@@ -150,7 +149,7 @@ public sealed partial class Phone : IDisposable
 		var page = Popups().LastOrDefault() ?? Window?.Navigation.ModalStack.LastOrDefault() ?? Window?.Page;
 		while (true)
 		{
-			var inner = page switch { Shell s => s.CurrentPage, NavigationPage n => n.CurrentPage, FlyoutPage f => f.Detail, TabbedPage t => t.CurrentPage, _ => null };
+			var inner = page switch { Shell s => s.CurrentPage, NavigationPage n => n.CurrentPage, _ => null };
 			if (inner == null || inner == page) return page;
 			page = inner;
 		}

@@ -19,6 +19,7 @@ public sealed partial class Phone
 
 	List<Target> targets = new();
 	readonly List<WebView> webViews = new();
+	readonly List<View> swipeables = new();
 	StringBuilder sb;
 	bool inert;
 	readonly ConditionalWeakTable<BindableObject, Dictionary<object, (DataTemplate Template, View View)>> itemViews = new();
@@ -37,9 +38,11 @@ public sealed partial class Phone
 		sb = new StringBuilder();
 		targets = new();
 		webViews.Clear();
+		swipeables.Clear();
 		var page = TopPage();
 		inert = alerts.Count > 0;
-		sb.AppendLine("== " + (page == null ? "(nothing on the screen)" : page.Title is { Length: > 0 } t ? t : page.GetType().Name) + " ==");
+		var name = page?.GetType().Name ?? "(nothing on the screen)";
+		sb.AppendLine($"== {name}{(page?.Title is { Length: > 0 } t && t != name ? $" \"{t}\"" : "")} ==");
 		if (page != null) Children(page, 1);
 		inert = false;
 		if (alerts.Count > 0)
@@ -73,12 +76,13 @@ public sealed partial class Phone
 	void Nest(Target target, int start, Action children)
 	{
 		children();
-		if (target != null && !inert) target.Text = Regex.Replace(numbers.Replace(sb.ToString(start, sb.Length - start), ""), @"\s+", " ").Trim();
+		var text = Regex.Replace(numbers.Replace(sb.ToString(start, sb.Length - start), ""), @"\s+", " ").Trim();
+		if (target != null && !inert && text.Length > 0) target.Text = text;
 	}
 
 	// Icon fonts draw private-use characters: a user sees a symbol, not text.
 	static string Clean(string s) => s == null ? null : Regex.Replace(s, @"[\uE000-\uF8FF]", "").Trim();
-	static string Quote(string text, string placeholder) => !string.IsNullOrEmpty(text) ? $"\"{text}\"" : $"({placeholder})";
+	static string Quote(string text, string placeholder) => !string.IsNullOrEmpty(text) ? $"\"{text}\"" : string.IsNullOrEmpty(placeholder) ? "\"\"" : $"({placeholder})";
 
 	void Children(Element e, int depth)
 	{
@@ -87,6 +91,7 @@ public sealed partial class Phone
 
 	void Walk(Element e, int depth)
 	{
+		var web = e is WebView wv ? Load(wv) : null;
 		if (e is VisualElement ve && (!ve.IsVisible || ve.Opacity <= 0.01)) return;
 		string text = null;
 		Target target = null;
@@ -117,23 +122,9 @@ public sealed partial class Phone
 				text = "checkbox " + (cb.IsChecked ? "[x]" : "[ ]");
 				target = new Target { Tap = () => cb.IsChecked = !cb.IsChecked };
 				break;
-			case RadioButton rb:
-				text = "radio " + (rb.IsChecked ? "(o) " : "( ) ") + (rb.Content is string rs ? rs : "");
-				target = new Target { Tap = () => rb.IsChecked = true };
-				leaf = rb.Content is string;
-				break;
 			case DatePicker dp:
 				text = $"date {dp.Date:yyyy-MM-dd}";
 				target = new Target { Type = s => dp.Date = DateTime.Parse(s) };
-				break;
-			case TimePicker tp:
-				text = $"time {tp.Time:hh\\:mm}";
-				target = new Target { Type = s => tp.Time = TimeSpan.Parse(s) };
-				break;
-			case Picker pk:
-				var names = pk.Items.ToList();
-				text = $"picker {Quote(pk.SelectedIndex >= 0 && pk.SelectedIndex < names.Count ? names[pk.SelectedIndex] : null, pk.Title)} [{string.Join(" | ", names)}]";
-				target = new Target { Type = s => pk.SelectedIndex = int.TryParse(s, out var i) ? i - 1 : names.FindIndex(x => string.Equals(x, s, StringComparison.OrdinalIgnoreCase)) };
 				break;
 			case Image img:
 				text = File(img.Source) is { Length: > 0 } file ? "image " + file : null;
@@ -143,7 +134,7 @@ public sealed partial class Phone
 				break;
 			case WebView w:
 				webViews.Add(w);
-				Web(w, depth);
+				Web(w, web, depth);
 				return;
 			case ItemsView items:
 				Items(items, depth);
@@ -155,7 +146,9 @@ public sealed partial class Phone
 				if (e.GetType().Name == "BarcodeGeneratorView") { text = "QR code: " + e.GetType().GetProperty("Value")?.GetValue(e); leaf = true; }
 				break;
 		}
-		if (target == null && e is View view && Gesture(view) is { } g) { target = g; text ??= view.GetType().Name; }
+		if (target == null && e is View view && Gesture(view) is { } g) target = g;
+		if (target != null && string.IsNullOrEmpty(text)) text = e.GetType().Name;
+		if (e is View sv && (sv.GestureRecognizers.OfType<SwipeGestureRecognizer>().Any() || sv.GetType().GetMethod("Swipe", new[] { typeof(bool) }) != null)) swipeables.Add(sv);
 		if (target != null && e is VisualElement { IsEnabled: false }) { target = null; text += " (disabled)"; }
 		if (!string.IsNullOrEmpty(text)) Line(depth, text, target);
 		int start = sb.Length;
@@ -193,6 +186,21 @@ public sealed partial class Phone
 		};
 	}
 
+	/// <summary>`swipe left|right|up|down`: the first element on the screen that takes that swipe (a card view, a swipe gesture).</summary>
+	void Swipe(string way)
+	{
+		Render();
+		var dir = Enum.Parse<SwipeDirection>(way, true);
+		foreach (var v in swipeables)
+		{
+			if (v.GetType().GetMethod("Swipe", new[] { typeof(bool) }) is { } swipe && dir is SwipeDirection.Left or SwipeDirection.Right) { swipe.Invoke(v, new object[] { dir == SwipeDirection.Left }); return; }
+			var gestures = v.GestureRecognizers.OfType<SwipeGestureRecognizer>().Where(r => r.Direction.HasFlag(dir)).ToList();
+			gestures.ForEach(r => r.SendSwiped(v, dir));
+			if (gestures.Count > 0) return;
+		}
+		throw new InvalidOperationException("nothing on the screen takes a swipe " + way);
+	}
+
 	// Lists and carousels: each item drawn from its template with the item as binding context, as the platform list does.
 	void Items(ItemsView items, int depth)
 	{
@@ -213,9 +221,7 @@ public sealed partial class Phone
 			}
 			seen[item] = (template, view);
 			if (target != null) Line(d++, "item" + (IsSelected(items, item) ? " (selected)" : ""), target);
-			int start = sb.Length;
-			if (view != null) Nest(target, start, () => Walk(view, d));
-			else Line(d, item.ToString());
+			Nest(target, sb.Length, () => { if (view != null) Walk(view, d); else Line(d, item.ToString()); });
 		}
 		if (items is StructuredItemsView s) Draw(s.Header, s.HeaderTemplate, depth);
 		var source = items.ItemsSource?.Cast<object>().ToList() ?? new();
