@@ -9,12 +9,4 @@ namespace ElroTor.Views;
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class UserProfileView : CaruselPage
 {
-    /// <summary>
-    /// Base type CaruselPage is used as named; the swipeable pages come from the XAML.
-    /// </summary>
-    public UserProfileView()
-    {
-        // Builds the XAML-declared children; nothing on this page exists before this call.
-        InitializeComponent();
-    }
 }
