@@ -48,12 +48,14 @@ namespace ElroTor.Views.CustomControls
         /// </summary>
         public void SetOffset()
         {
+#if ANDROID
             var nativeControl = _refreshViewHandler?.PlatformView;
             if (nativeControl != null)
             {
                 nativeControl.SetProgressViewOffset(true, Start, End);
                 nativeControl.SetProgressViewEndTarget(true, EndToRefresh);
             }
+#endif
         }
     }
 }
