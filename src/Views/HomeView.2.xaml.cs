@@ -1,8 +1,6 @@
 using System.Linq.Expressions;
 using System.Text.Json;
-using ElroTor.Managers;
 using ElroTor.Models;
-using ElroTor.Other;
 using ElroTor.ViewModels;
 using Microsoft.Extensions.DependencyInjection;
 using Mopups.Services;
@@ -15,8 +13,11 @@ public partial class HomeView : CustomControls.CaruselPage
     public HomeView()
     {
         InitializeComponent();
-        // GetService returns null if HomeViewModel is unregistered, leaving every card binding
-        // empty without an error.
-        BindingContext = MauiProgram.ServiceProvider.GetService<HomeViewModel>();
+        BindingContext = new HomeViewModel();
+        // The QR overlay the view model animates (HomeViewModel.ToggleUi).
+        Statics.Box = box;
+        Statics.QRCode = qrCode;
+        Statics.Timer = timer;
+        Statics.QrBack = qrBack;
     }
 }

@@ -168,7 +168,7 @@ namespace ElroTor.Views.CustomControls
 
         private void ResetView()
         {
-            AbortAnimation("timerString");
+            this.AbortAnimation("timerString");
             _barcodeTimer.Stop();
             _duration = 15;
         }

@@ -3,20 +3,12 @@ using Mopups.Services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ElroTor.Models;
-using ElroTor.PopUps;
-using ElroTor.Translators;
-using ElroTor.Views.AppetiteViews;
 using Microsoft.Maui.Controls.Shapes;
 
 namespace ElroTor.Views.PanViews
 {
     public partial class FilterShedulePan : ContentPage
     {
-        public FilterShedulePan()
-        {
-            
-        }
-
         // Item template for a filter option: its icon beside its name.
         private static DataTemplate CreateFilterTemplate()
         {

@@ -1,7 +1,5 @@
 using ElroTor.Helpers;
 using ElroTor.Services;
-using ElroTor.Views.Dashboard.Nutrition;
-using ElroTor.Views.Dashboard.Strength;
 using Microsoft.Maui.Platform;
 using PanCardView;
 using PanCardView.Processors;
@@ -10,11 +8,4 @@ namespace ElroTor.Views.PanViews;
 
 public partial class FilterShedulePan : ContentPage
 {
-    /// <summary>
-    /// Builds the page from its XAML; named controls are null until InitializeComponent has run.
-    /// </summary>
-    public FilterShedulePan()
-    {
-        this.InitializeComponent();
-    }
 }

@@ -76,6 +76,7 @@ public partial class Bar : Grid
     public Bar()
 	{
 		InitializeComponent();
+        SetGridBehivior();
 
         // The bar is cut into five equal slots: four tabs and the avatar. On a 1080 px display at
         // density 3, that gives 360 / 5 - 10 = 62.
@@ -105,7 +106,7 @@ public partial class Bar : Grid
     }
 
     /// <summary>
-    /// Unused method
+    /// Long-pressing the avatar opens the personal member code (UserCodePan)
     /// </summary>
     private void SetGridBehivior()
     {
