@@ -17,6 +17,7 @@ public partial class CaruselView : CustomPage
         InitializeComponent();
         // The countdown belongs to the home tab's QR state (the first tab is HomeView).
         gTimer.BindingContext = vm.CaruselViews[0].BindingContext;
+        gQr.BindingContext = gTimer.BindingContext;
         _caruselViewModel = vm;
         BindingContext = vm;
 

@@ -14,10 +14,5 @@ public partial class HomeView : CustomControls.CaruselPage
     {
         InitializeComponent();
         BindingContext = new HomeViewModel();
-        // The QR overlay the view model animates (HomeViewModel.ToggleUi).
-        Statics.Box = box;
-        Statics.QRCode = qrCode;
-        Statics.Timer = timer;
-        Statics.QrBack = qrBack;
     }
 }

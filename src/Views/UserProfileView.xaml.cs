@@ -26,9 +26,4 @@ public partial class UserProfileView : CaruselPage
 
         _loaded = true;
     }
-
-    private async void PersonalCode_Tapped(object sender, TappedEventArgs e)
-    {
-        await _userProfileViewModel.OpenUserQr();
-    }
 }
