@@ -2,7 +2,6 @@ using AlohaKit.Animations;
 using CommunityToolkit.Maui.Converters;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Core.Extensions;
-using ElroTor.Methodes;
 using ElroTor.Models;
 using ElroTor.ViewModels;
 

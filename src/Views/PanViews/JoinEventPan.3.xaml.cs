@@ -5,14 +5,6 @@ namespace ElroTor.Views.PanViews;
 
 public partial class JoinEventPan : ContentPage
 {
-	public JoinEventPan()
-    {
-        InitializeComponent();
-        // Every binding on this page resolves against this view model, including paths given as
-        // plain strings.
-        BindingContext = new ExplorEventViewModel();
-	}
-
 	private static View BuildJoinBar()
 	{
 		var leadingCurrencyLabel = new Label();

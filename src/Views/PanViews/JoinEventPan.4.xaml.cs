@@ -1,5 +1,4 @@
 using CommunityToolkit.Maui.Behaviors;
-using ElroTor.Service.API;
 using ElroTor.ViewModels;
 using ElroTor.Views.CustomControls;
 using Mopups.Pages;
@@ -8,11 +7,6 @@ namespace ElroTor.Views.PanViews;
 
 public partial class JoinEventPan : ContentPage
 {
-	public JoinEventPan()
-	{
-		InitializeComponent();
-	}
-
 	/// <summary>
 	/// Each item is a SelctableUser whose own binding context is the listed user, while colour and
 	/// command come from the nearest ancestor whose binding context is an ExplorEventViewModel.
