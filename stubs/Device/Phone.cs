@@ -72,11 +72,12 @@ public sealed partial class Phone : IDisposable
 				break;
 			case "back": ui.Run(Back); break;
 			case "swipe": ui.Run(() => Swipe(rest)); break;
+			case "scroll": ui.Run(Scroll); break;
 			case "go": ui.Run(() => Go(rest)); break;
 			case "notify": Notify(rest); break;
 			case "wait": Thread.Sleep(int.Parse(rest)); break;
 			case "quit": Quit = true; return;
-			default: throw new ArgumentException("unknown command: " + parts[0] + " (tap N|text, longpress N, type N text, back, swipe left|right, go URL, notify [tap] key=value..., wait MS, quit)");
+			default: throw new ArgumentException("unknown command: " + parts[0] + " (tap N|text, longpress N, type N text, back, swipe left|right, scroll, go URL, notify [tap] key=value..., wait MS, quit)");
 		}
 		Sync();
 	}

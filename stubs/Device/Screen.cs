@@ -20,6 +20,7 @@ public sealed partial class Phone
 	List<Target> targets = new();
 	readonly List<WebView> webViews = new();
 	readonly List<View> swipeables = new();
+	readonly List<ItemsView> lists = new();
 	StringBuilder sb;
 	bool inert;
 	readonly ConditionalWeakTable<BindableObject, Dictionary<object, (DataTemplate Template, View View)>> itemViews = new();
@@ -39,6 +40,7 @@ public sealed partial class Phone
 		targets = new();
 		webViews.Clear();
 		swipeables.Clear();
+		lists.Clear();
 		var page = TopPage();
 		inert = alerts.Count > 0;
 		var name = page?.GetType().Name ?? "(nothing on the screen)";
@@ -137,6 +139,7 @@ public sealed partial class Phone
 				Web(w, web, depth);
 				return;
 			case ItemsView items:
+				lists.Add(items);
 				Items(items, depth);
 				return;
 			case BoxView or Shape or ProgressBar:
@@ -199,6 +202,13 @@ public sealed partial class Phone
 			if (gestures.Count > 0) return;
 		}
 		throw new InvalidOperationException("nothing on the screen takes a swipe " + way);
+	}
+
+	/// <summary>`scroll`: the user scrolls the lists on the screen to their end, which asks a paging list for more items.</summary>
+	void Scroll()
+	{
+		Render();
+		lists.Where(l => l.RemainingItemsThreshold >= 0).ToList().ForEach(l => l.SendRemainingItemsThresholdReached());
 	}
 
 	// Lists and carousels: each item drawn from its template with the item as binding context, as the platform list does.
