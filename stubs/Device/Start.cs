@@ -14,7 +14,7 @@ public sealed partial class Phone
 	void PopPopup() => MopupService.Instance.PopAsync();
 
 	/// <summary>Starts the app: Android creates MainApplication (its base builds the MauiApp and resolves the App), the app is
-	/// pointed at the back end (ELROTOR_API) as its developer-mode choice does, then the window, MainActivity and the window's
+	/// pointed at the back end (ELROTOR_API) as its developer-mode choice does, then MainActivity, the window and the window's
 	/// lifecycle (which runs the App's OnStart). Returns with the first screen up.</summary>
 	public Phone Start()
 	{
@@ -25,9 +25,10 @@ public sealed partial class Phone
 			var android = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
 			android.OnCreate();
 			Statics.ApiAddress = Environment.GetEnvironmentVariable("ELROTOR_API") is { Length: > 0 } api ? api : "http://127.0.0.1:5080/api/";
-			CreateWindow((Application)android.Application, android.Services);
+			// On Android the activity is current before its base OnCreate builds the window; its own OnCreate needs no window.
 			activity = new MainActivity();
 			activity.PerformCreate(null);
+			CreateWindow((Application)android.Application, android.Services);
 			((IWindow)Window).Created();
 			((IWindow)Window).Activated();
 		});

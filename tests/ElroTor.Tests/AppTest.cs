@@ -1,0 +1,66 @@
+using ElroTor.Device;
+
+namespace ElroTor.Tests;
+
+[CollectionDefinition("app", DisableParallelization = true)]
+public class AppCollection : ICollectionFixture<BackEnd> { }
+
+/// <summary>
+/// A test drives the app on the device stand-in against a freshly reset back end, as a user does.
+/// MAUI's state is global, so every test runs in the one collection.
+/// </summary>
+[Collection("app")]
+public abstract class AppTest : IDisposable
+{
+	protected readonly BackEnd Back;
+	readonly string _data = Path.Combine(Path.GetTempPath(), "elrotor-tests", Guid.NewGuid().ToString("N"));
+	protected Phone Phone { get; private set; }
+
+	protected AppTest(BackEnd back)
+	{
+		Back = back;
+		back.Reset();
+		Environment.SetEnvironmentVariable("ELROTOR_API", back.Api);
+	}
+
+	/// <summary>Starts the app (again), keeping the phone's data folder.</summary>
+	protected Phone Start()
+	{
+		Phone?.Dispose();
+		Phone = new Phone(_data).Start();
+		return Phone;
+	}
+
+	protected void LogIn(string email = "member@example.com", string password = "Member123!")
+	{
+		Start();
+		See("Log in");
+		Run("tap Log in");
+		See("Username");
+		Run($"type Username {email}", $"type Password {password}", "tap Login");
+	}
+
+	protected void LoggedIn()
+	{
+		LogIn();
+		See("Manage");
+	}
+
+	protected void Run(params string[] lines)
+	{
+		foreach (var line in lines)
+			Phone.Run(line);
+	}
+
+	protected void See(string text, int ms = 15000) =>
+		Assert.True(Phone.WaitFor(text, ms), $"'{text}' is not on the screen:\n{Phone.Screen()}");
+
+	protected void NotSee(string text) =>
+		Assert.DoesNotContain(text, Phone.Screen(), StringComparison.OrdinalIgnoreCase);
+
+	public void Dispose()
+	{
+		Phone?.Dispose();
+		Assert.Empty(Phone?.Errors ?? new List<string>());
+	}
+}
