@@ -135,7 +135,12 @@ public sealed partial class Phone : IDisposable
 			pages.Add(p);
 			switch (p)
 			{
-				case Shell s: Add(s.CurrentPage); foreach (var q in s.Navigation.NavigationStack) Add(q); break;
+				case Shell s:
+					// The platform's shell view makes the page of the shown ShellContent (from its ContentTemplate) when it shows it.
+					(s.CurrentItem?.CurrentItem?.CurrentItem as IShellContentController)?.GetOrCreateContent();
+					Add(s.CurrentPage);
+					foreach (var q in s.Navigation.NavigationStack) Add(q);
+					break;
 				case NavigationPage n: foreach (var q in n.Navigation.NavigationStack) Add(q); break;
 			}
 		}

@@ -94,7 +94,8 @@ public sealed partial class Phone
 	void Walk(Element e, int depth)
 	{
 		var web = e is WebView wv ? Load(wv) : null;
-		if (e is VisualElement ve && (!ve.IsVisible || ve.Opacity <= 0.01)) return;
+		// Hidden, transparent, shrunk to nothing, or moved off the screen (a phone is about 390 x 850): a user does not see it.
+		if (e is VisualElement ve && (!ve.IsVisible || ve.Opacity <= 0.01 || ve.Scale <= 0.01 || Math.Abs(ve.TranslationX) >= 300 || Math.Abs(ve.TranslationY) >= 300)) return;
 		string text = null;
 		Target target = null;
 		bool leaf = true;
@@ -128,9 +129,6 @@ public sealed partial class Phone
 				text = $"date {dp.Date:yyyy-MM-dd}";
 				target = new Target { Type = s => dp.Date = DateTime.Parse(s) };
 				break;
-			case Image img:
-				text = File(img.Source) is { Length: > 0 } file ? "image " + file : null;
-				break;
 			case ActivityIndicator ai:
 				text = ai.IsRunning ? "(loading...)" : null;
 				break;
@@ -143,14 +141,19 @@ public sealed partial class Phone
 				Items(items, depth);
 				return;
 			case BoxView or Shape or ProgressBar:
-				return;
+				break;
 			default:
 				leaf = false;
 				if (e.GetType().Name == "BarcodeGeneratorView") { text = "QR code: " + e.GetType().GetProperty("Value")?.GetValue(e); leaf = true; }
 				break;
 		}
 		if (target == null && e is View view && Gesture(view) is { } g) target = g;
-		if (target != null && string.IsNullOrEmpty(text)) text = e.GetType().Name;
+		// A tappable with no text of its own (an icon, a card) is named as a screen reader would: its description, else its id.
+		if (target != null && string.IsNullOrEmpty(text))
+		{
+			var id = SemanticProperties.GetDescription(e) ?? e.AutomationId ?? e.StyleId;
+			text = (e is Image im && File(im.Source) is { } file ? "image " + file : e.GetType().Name) + (id != null ? $" ({id})" : "");
+		}
 		if (e is View sv && (sv.GestureRecognizers.OfType<SwipeGestureRecognizer>().Any() || sv.GetType().GetMethod("Swipe", new[] { typeof(bool) }) != null)) swipeables.Add(sv);
 		if (target != null && e is VisualElement { IsEnabled: false }) { target = null; text += " (disabled)"; }
 		if (!string.IsNullOrEmpty(text)) Line(depth, text, target);
