@@ -14,6 +14,9 @@ namespace Mopups.Pages
 
 		/// <summary>Whether a tap on the backdrop (outside the content) closes the popup; the device honours it.</summary>
 		public bool CloseWhenBackgroundIsClicked { get => (bool)GetValue(CloseWhenBackgroundIsClickedProperty); set => SetValue(CloseWhenBackgroundIsClickedProperty, value); }
+
+		/// <summary>Not handled unless a popup says so: the popup host then pops it (a page's own default would pop a modal page under it).</summary>
+		protected override bool OnBackButtonPressed() => false;
 	}
 }
 

@@ -69,7 +69,7 @@ public class BackEndRulesTests(BackEnd back) : AppTest(back)
 		var request = new CreateFreezeRequestModel
 		{
 			ClientID = member.ClientID, CardId = member.CardID, ServiceId = 501, Type = 0, Message = "holiday",
-			Duration = 1, StartFreezeDate = DateTime.Today.AddDays(3), GymId = 1,
+			Duration = 1, StartFreezeDate = DateTime.Today.AddDays(3), PaymentServiceType = 1, GymId = 1,
 		};
 		Assert.True(await _api.Account.AddFreezeRequest(request));
 		var pending = await _api.Account.GetUnapprovedFreezeRequestsByClientId(member.ClientID);
