@@ -14,7 +14,7 @@ public class BackEndRulesTests(BackEnd back) : AppTest(back)
 		Statics.ApiAddress = Back.Api;
 		var token = await ApiRequest.GetToken(new LoginModel(email, password));
 		Assert.False(token.Error, token.ErrorText);
-		return await _api.Account.GetClientInfoByEmail(email);
+		return Statics.UserInfo = await _api.Account.GetClientInfoByEmail(email);
 	}
 
 	static JoinEvenetModel Booking(UserModel user, int classId, int paymentMethod = 1) =>
