@@ -96,6 +96,8 @@ public sealed partial class Phone
 		var web = e is WebView wv ? Load(wv) : null;
 		// Hidden, transparent, shrunk to nothing, or moved off the screen (a phone is about 390 x 850): a user does not see it.
 		if (e is VisualElement ve && (!ve.IsVisible || ve.Opacity <= 0.01 || ve.Scale <= 0.01 || Math.Abs(ve.TranslationX) >= 300 || Math.Abs(ve.TranslationY) >= 300)) return;
+		// The phone lays out what it draws, with no measuring here: a view not laid out yet gets the height it requests (and its requested width, else the screen's).
+		if (e is VisualElement { Height: <= 0, HeightRequest: > 0 } lv) lv.Layout(new Rect(0, 0, lv.WidthRequest > 0 ? lv.WidthRequest : 390, lv.HeightRequest));
 		string text = null;
 		Target target = null;
 		bool leaf = true;

@@ -1,0 +1,41 @@
+using System.Text.RegularExpressions;
+using ElroTor.Infrastructure;
+
+namespace ElroTor.Tests;
+
+/// <summary>Issue 10: my reservations and waiting list (J17).</summary>
+public class ReservationsTests(BackEnd back) : AppTest(back)
+{
+	void SeeCount(int count, string word) =>
+		Assert.True(SpinWait.SpinUntil(() => Regex.IsMatch(Phone.Screen(), $@"\n\s*{count}\s*\n\s*{word}\s*\n"), 15000), Phone.Screen());
+
+	[Fact]
+	public async Task My_reservations_list_each_members_bookings_and_the_waiting_list_can_be_left()
+	{
+		LoggedIn();
+		Run("tap Reservations");
+		See("Spinning");
+		SeeCount(2, "Reservations");
+
+		Run("tap Alex Member", "tap Sam");
+		SeeCount(1, "Reservation");
+		See("Yoga");
+		NotSee("Spinning");
+		Run("tap Sam Member", "tap Alex");
+		See("Spinning");
+
+		Run("tap Waiting list");
+		See("Yoga"); // seed class 310
+		Run("tap Remove", "tap Remove me");
+		See("No events found");
+		Assert.Empty(await new Api().Schedule.GetClientWaitingListByClientId(1));
+
+		Run("tap Close", "tap Spinning");
+		See("Cancel booking");
+		// The class page then looks the booking up in the phone's calendar, behind Permissions.RequestAsync,
+		// which has no implementation on net10.0: that is as far as the job runs here.
+		SpinWait.SpinUntil(() => Phone.Errors.Count > 0 || !Phone.Screen().Contains("(loading...)"), 10000);
+		Assert.All(Phone.Errors, e => Assert.Contains("Permissions.RequestAsync", e));
+		Phone.Errors.Clear();
+	}
+}
