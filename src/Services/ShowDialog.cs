@@ -16,9 +16,10 @@ public static class ShowDialog
     public static async Task<bool> Show(string title, string text, Type type, string okText)
     {
         var popup = new DialogPopUp(title, text, (int)type, okText);
+        var closed = new TaskCompletionSource();
+        popup.Unloaded += (_, _) => closed.TrySetResult();
         await MopupService.Instance.PushAsync(popup, Statics.AnimationEnable);
-        while (popup.Response == null && MopupService.Instance.PopupStack.Contains(popup))
-            await Task.Delay(50);
+        await closed.Task;
         return popup.Response == true;
     }
 }
