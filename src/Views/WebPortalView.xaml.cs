@@ -81,7 +81,7 @@ public partial class WebPortalView : ContentPage
             {
                 Complete = true;
                 await Close();
-                await Navigation.PushModalAsync(new SuccessfulEmailView(false));
+                await Application.Current.MainPage.Navigation.PushModalAsync(new SuccessfulEmailView(false));
             }
             else if (e.Url.Contains("PurchaseViewSuccess=true") || e.Url.Contains("SuccessPurchasev2"))
             {

@@ -22,6 +22,7 @@ public sealed partial class Phone
 		ui.Run(() =>
 		{
 			MopupService.Instance.PopAllAsync();
+			FirebaseCloudMessagingImplementation.Restart();
 			var android = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
 			android.OnCreate();
 			Statics.ApiAddress = Environment.GetEnvironmentVariable("ELROTOR_API") is { Length: > 0 } api ? api : "http://127.0.0.1:5080/api/";

@@ -78,6 +78,9 @@ namespace Plugin.Firebase.CloudMessaging
 		/// <summary>Takes the Android intent; taps on notifications reach the app through RaiseNotificationTapped here.</summary>
 		public static void OnNewIntent(object intent) { }
 
+		/// <summary>Device hook: the app's process ends, and the handlers its code added go with it.</summary>
+		public static void Restart() => (Instance.NotificationReceived, Instance.NotificationTapped) = (null, null);
+
 		/// <summary>Device hook: a push notification arrives while the app runs.</summary>
 		public static void RaiseNotificationReceived(FCMNotification notification) =>
 			Instance.NotificationReceived?.Invoke(Instance, new FCMNotificationReceivedEventArgs(notification));

@@ -1,0 +1,40 @@
+using System.Text;
+
+namespace ElroTor.Tests;
+
+/// <summary>Issue 6: register through the web portal, recover a forgotten password.</summary>
+public class RegisterTests(BackEnd back) : AppTest(back)
+{
+	[Fact]
+	public void J3_registering_on_the_portal_shows_the_confirm_your_email_screen()
+	{
+		Start();
+		See("Sign up");
+		Run("tap Sign up");
+		See("Create an account");
+		Run("type First Nina", "type Last Novak", "type Email nina@example.com", "type Phone 5550100", "type Password Nina1234!", "tap Register");
+		See("Successful registration");
+		NotSee("Create an account");
+		var login = Back.Http.PostAsync("api/Login", new StringContent("{\"UserName\":\"nina@example.com\",\"Password\":\"Nina1234!\"}", Encoding.UTF8, "application/json")).Result;
+		Assert.Equal("Email confirmation requiered.", login.Content.ReadAsStringAsync().Result);
+	}
+
+	[Fact]
+	public void J4_recovering_a_password_checks_the_address_and_sends_the_mail()
+	{
+		Start();
+		See("Log in");
+		Run("tap Log in");
+		See("Username");
+		Run("tap Forgot password?");
+		See("Reset password");
+		Run("tap Send");
+		See("Fields cannot be empty.");
+		Run("type Email bad-address");
+		See("Invalid email address.");
+		Run("type 2 nobody@example.com");
+		See("Email doesn't exist.");
+		Run("type 2 member@example.com");
+		See("Check your email");
+	}
+}
