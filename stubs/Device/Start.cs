@@ -59,11 +59,5 @@ public sealed partial class Phone
 		});
 	}
 
-	// The app's process ends with the phone: what it subscribed to the (process-wide) messaging client goes with it.
-	partial void Stopping()
-	{
-		CommunityToolkit.Maui.Alerts.Toast.Shown -= Toast;
-		foreach (var f in typeof(FirebaseCloudMessagingImplementation).GetFields(Any).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
-			f.SetValue(CrossFirebaseCloudMessaging.Current, null);
-	}
+	partial void Stopping() => CommunityToolkit.Maui.Alerts.Toast.Shown -= Toast;
 }
