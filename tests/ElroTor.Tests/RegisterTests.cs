@@ -37,4 +37,17 @@ public class RegisterTests(BackEnd back) : AppTest(back)
 		Run("type 2 member@example.com");
 		See("Check your email");
 	}
+
+	[Fact]
+	public void The_registration_wizard_opens_by_its_route_and_pages_between_its_steps()
+	{
+		Start();
+		See("Sign up");
+		MainThread.InvokeOnMainThreadAsync(() => Services.NavigationService.NavigateTo(nameof(Views.RegistrationViews.RegistrationView))).Wait();
+		See("Terms and conditions");
+		Run("tap Next");
+		See("Personal information");
+		Run("tap Back");
+		See("Terms and conditions");
+	}
 }
