@@ -66,7 +66,8 @@ static class AccountApi
 
 		a.MapPost("GetClientBanBookingStatus", (HttpContext x, int clientId) => H.Cl(x, clientId)?.Ban ?? false);
 
-		// Anonymises the caller: renamed to the given words, contact data and payment cards removed, login and sessions ended.
+		// Anonymises the caller: renamed to the given words, contact data and payment cards removed, login ended (a bearer token
+		// already issued stays valid until it expires, so the logout call the app makes next still goes through).
 		a.MapPost("ForgetMe", (HttpContext x, int clientId, int cardId, string email, string forgetMeFirstName, string forgetMeLastName) =>
 		{
 			var c = H.Me(x);
@@ -74,7 +75,6 @@ static class AccountApi
 			(c.First, c.Last) = (forgetMeFirstName ?? "Forgotten", forgetMeLastName ?? "user");
 			(c.Email, c.Password, c.Phone, c.Emergency, c.Birth, c.Picture, c.Push) = ($"forgotten-{c.Id}@anonymised.invalid", null, null, null, null, "", null);
 			Db.Cards.RemoveAll(p => p.Client == c.Id);
-			foreach (var k in Db.Tokens.Where(t => t.Value.Client == c.Id).Select(t => t.Key).ToList()) Db.Tokens.Remove(k);
 			return 1;
 		});
 
