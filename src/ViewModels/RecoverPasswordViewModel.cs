@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Microsoft.Maui.Platform;
 using ElroTor.Helpers;
 using ElroTor.Infrastructure;
 using ElroTor.Models;
