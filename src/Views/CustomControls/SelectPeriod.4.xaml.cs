@@ -1,9 +1,0 @@
-using ElroTor.Models;
-using ElroTor.Services;
-using Mopups.Pages;
-
-namespace ElroTor.Views.CustomControls;
-
-public partial class SelectPeriod : ContentPage
-{
-}

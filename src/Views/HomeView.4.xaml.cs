@@ -1,7 +1,0 @@
-using ElroTor.Views.CustomControls;
-
-namespace ElroTor.Views;
-
-public partial class HomeView : CaruselPage
-{
-}
