@@ -200,7 +200,7 @@ public sealed partial class Phone : IDisposable
 	}
 
 	partial void Stopping();
-	public void Dispose() { Stopping(); ui.Run(() => Window = null); }
+	public void Dispose() { Stopping(); ui.Run(() => Window = null); ui.Stop(); }
 
 	// The host's MAUI context: the app's services, plus the phone's dispatcher, animation clock and alert answers.
 	sealed class Services(Phone phone, IServiceProvider app) : IServiceProvider, IKeyedServiceProvider

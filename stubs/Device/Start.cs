@@ -58,5 +58,9 @@ public sealed partial class Phone
 		});
 	}
 
-	partial void Stopping() => CommunityToolkit.Maui.Alerts.Toast.Shown -= Toast;
+	partial void Stopping()
+	{
+		CommunityToolkit.Maui.Alerts.Toast.Shown -= Toast;
+		ui.Run(() => MopupService.Instance.PopAllAsync());
+	}
 }

@@ -37,7 +37,7 @@ sealed class UiThread : SynchronizationContext, IDispatcher, IDispatcherProvider
 	}
 
 	public bool IsUiThread => Thread.CurrentThread == thread;
-	public override void Post(SendOrPostCallback d, object state) => queue.Add(() => d(state));
+	public override void Post(SendOrPostCallback d, object state) => Dispatch(() => d(state));
 	public override void Send(SendOrPostCallback d, object state) => Run(() => d(state));
 	public override SynchronizationContext CreateCopy() => this;
 
@@ -65,8 +65,14 @@ sealed class UiThread : SynchronizationContext, IDispatcher, IDispatcherProvider
 	// MAUI's dispatcher: every thread gets this one.
 	public IDispatcher GetForCurrentThread() => this;
 	public bool IsDispatchRequired => !IsUiThread;
-	public bool Dispatch(Action action) { queue.Add(action); return true; }
-	public bool DispatchDelayed(TimeSpan delay, Action action) { Task.Delay(delay).ContinueWith(_ => queue.Add(action)); return true; }
+	public bool Dispatch(Action action)
+	{
+		try { queue.Add(action); return true; }
+		catch (InvalidOperationException) { return false; } // switched off: the work is dropped
+	}
+	public bool DispatchDelayed(TimeSpan delay, Action action) { Task.Delay(delay).ContinueWith(_ => Dispatch(action)); return true; }
+	/// <summary>The phone is switched off: its app stops with it (what is queued still runs, later work is dropped, the thread ends).</summary>
+	public void Stop() => queue.CompleteAdding();
 	public IDispatcherTimer CreateTimer() => new Timer(this);
 
 	sealed class Timer(UiThread ui) : IDispatcherTimer
@@ -81,12 +87,15 @@ sealed class UiThread : SynchronizationContext, IDispatcher, IDispatcherProvider
 			Stop();
 			var interval = Interval < TimeSpan.FromMilliseconds(1) ? TimeSpan.FromMilliseconds(1) : Interval;
 			System.Threading.Timer mine = null;
-			timer = mine = new System.Threading.Timer(_ => ui.Dispatch(() =>
+			timer = mine = new System.Threading.Timer(_ =>
 			{
-				if (timer != mine) return;
-				if (!IsRepeating) Stop();
-				Tick?.Invoke(this, EventArgs.Empty);
-			}), null, interval, IsRepeating ? interval : Timeout.InfiniteTimeSpan);
+				if (!ui.Dispatch(() =>
+				{
+					if (timer != mine) return;
+					if (!IsRepeating) Stop();
+					Tick?.Invoke(this, EventArgs.Empty);
+				})) mine.Dispose();
+			}, null, interval, IsRepeating ? interval : Timeout.InfiniteTimeSpan);
 		}
 		public void Stop() { timer?.Dispose(); timer = null; }
 	}

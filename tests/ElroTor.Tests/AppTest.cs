@@ -52,8 +52,11 @@ public abstract class AppTest : IDisposable
 			Phone.Run(line);
 	}
 
-	protected void See(string text, int ms = 15000) =>
-		Assert.True(Phone.WaitFor(text, ms), $"'{text}' is not on the screen:\n{Phone.Screen()}");
+	protected void See(string text, int ms = 15000)
+	{
+		if (!Phone.WaitFor(text, ms))
+			Assert.Fail($"'{text}' is not on the screen:\n{Phone.Screen()}");
+	}
 
 	protected void NotSee(string text) =>
 		Assert.DoesNotContain(text, Phone.Screen(), StringComparison.OrdinalIgnoreCase);
