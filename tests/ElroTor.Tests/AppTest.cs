@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using ElroTor.Device;
 
 namespace ElroTor.Tests;
@@ -56,6 +57,16 @@ public abstract class AppTest : IDisposable
 	{
 		if (!Phone.WaitFor(text, ms))
 			Assert.Fail($"'{text}' is not on the screen:\n{Phone.Screen()}");
+	}
+
+	// The screen on one line as a user reads it: no element numbers, no names of elements without text of their own.
+	protected string Flat() => Regex.Replace(Regex.Replace(Phone.Screen(), @"\[\d+\]( (item|[A-Z][a-z]+[A-Z]\w*|Grid|Border)( \([^)]*\))?(?=\r?\n))?", " "), @"\s+", " ");
+
+	protected void SeeFlat(string text)
+	{
+		var until = DateTime.Now.AddSeconds(15);
+		while (!Flat().Contains(text) && DateTime.Now < until) Thread.Sleep(100);
+		Assert.True(Flat().Contains(text), $"{text}\n is not in:\n{Flat()}");
 	}
 
 	protected void NotSee(string text) =>

@@ -9,16 +9,6 @@ public class MembershipTests(BackEnd back) : AppTest(back)
 {
 	readonly Api _api = new();
 
-	// The screen on one line as a user reads it: no element numbers, no names of elements without text of their own.
-	string Flat() => Regex.Replace(Regex.Replace(Phone.Screen(), @"\[\d+\]( (item|[A-Z][a-z]+[A-Z]\w*|Grid|Border)( \([^)]*\))?(?=\r?\n))?", " "), @"\s+", " ");
-
-	void SeeFlat(string text)
-	{
-		var until = DateTime.Now.AddSeconds(15);
-		while (!Flat().Contains(text) && DateTime.Now < until) Thread.Sleep(100);
-		Assert.True(Flat().Contains(text), $"{text}\n is not in:\n{Flat()}");
-	}
-
 	void OpenRequests()
 	{
 		LoggedIn();
