@@ -61,8 +61,16 @@ public partial class CaruselView : CustomPage
     public async void HideLoad()
     {
         Statics.AppIsOpen = true;
+        // The unseen count fetched at login is shown once the app is open (and again on return below).
+        caruselHeader.SetNoty();
         await Animations.FadeTo(gLoad, 0);
         gLoad.IsVisible = false;
+    }
+
+    protected override void OnNavigatedTo(NavigatedToEventArgs args)
+    {
+        caruselHeader.SetNoty();
+        base.OnNavigatedTo(args);
     }
 
     public void ChangeSelectGym(int gymId)

@@ -3,6 +3,7 @@
 using System.Reflection;
 using System.Text.Json;
 using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.ApplicationModel.Communication;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Networking;
@@ -10,9 +11,9 @@ using Microsoft.Maui.Storage;
 
 namespace ElroTor.Device;
 
-/// <summary>The device services the app calls; what leaves the app (opened, shared, copied) is kept in <see cref="Outside"/>.</summary>
+/// <summary>The device services the app calls; what leaves the app (opened, shared, copied, mailed) is kept in <see cref="Outside"/>.</summary>
 sealed class Essentials : IPreferences, IAppInfo, IConnectivity, IBattery, IFileSystem, ILauncher, IBrowser, IShare, IClipboard,
-	IHapticFeedback, IDeviceDisplay, IDeviceInfo
+	IHapticFeedback, IDeviceDisplay, IDeviceInfo, IEmail
 {
 	readonly string dataDir, prefsFile;
 	readonly Dictionary<string, Dictionary<string, string>> prefs;
@@ -31,7 +32,7 @@ sealed class Essentials : IPreferences, IAppInfo, IConnectivity, IBattery, IFile
 	public void Install()
 	{
 		foreach (var type in new[] { typeof(Preferences), typeof(AppInfo), typeof(Connectivity), typeof(Battery), typeof(FileSystem), typeof(Launcher),
-			typeof(Browser), typeof(Share), typeof(Clipboard), typeof(HapticFeedback), typeof(DeviceDisplay), typeof(DeviceInfo) })
+			typeof(Browser), typeof(Share), typeof(Clipboard), typeof(HapticFeedback), typeof(DeviceDisplay), typeof(DeviceInfo), typeof(Email) })
 			(type.GetMethod("SetDefault", BindingFlags.Static | BindingFlags.NonPublic) ?? type.GetMethod("SetCurrent", BindingFlags.Static | BindingFlags.NonPublic)).Invoke(null, new object[] { this });
 	}
 
@@ -73,10 +74,15 @@ sealed class Essentials : IPreferences, IAppInfo, IConnectivity, IBattery, IFile
 	public AppPackagingModel PackagingModel => AppPackagingModel.Packaged;
 	public LayoutDirection RequestedLayoutDirection => LayoutDirection.LeftToRight;
 
-	// Connectivity, battery, display, device: a phone on Wi-Fi, charged, 1080x2340.
-	public NetworkAccess NetworkAccess => NetworkAccess.Internet;
-	public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.WiFi };
-	public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged { add { } remove { } }
+	// Connectivity, battery, display, device: a phone on Wi-Fi (which `network off|on` switches), charged, 1080x2340.
+	public NetworkAccess NetworkAccess { get; private set; } = NetworkAccess.Internet;
+	public IEnumerable<ConnectionProfile> ConnectionProfiles => NetworkAccess == NetworkAccess.Internet ? new[] { ConnectionProfile.WiFi } : Array.Empty<ConnectionProfile>();
+	public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
+	public void Network(bool on)
+	{
+		NetworkAccess = on ? NetworkAccess.Internet : NetworkAccess.None;
+		ConnectivityChanged?.Invoke(this, new ConnectivityChangedEventArgs(NetworkAccess, ConnectionProfiles));
+	}
 	public double ChargeLevel => 0.8;
 	public BatteryState State => BatteryState.Discharging;
 	public BatteryPowerSource PowerSource => BatteryPowerSource.Battery;
@@ -112,6 +118,13 @@ sealed class Essentials : IPreferences, IAppInfo, IConnectivity, IBattery, IFile
 	public Task RequestAsync(ShareTextRequest request) { Record("shared: " + string.Join(" ", new[] { request.Title, request.Subject, request.Text, request.Uri }.Where(s => !string.IsNullOrEmpty(s)))); return Task.CompletedTask; }
 	public Task RequestAsync(ShareFileRequest request) { Record("shared file: " + request.File?.FullPath); return Task.CompletedTask; }
 	public Task RequestAsync(ShareMultipleFilesRequest request) { Record("shared files: " + string.Join(", ", request.Files.Select(f => f.FullPath))); return Task.CompletedTask; }
+	public bool IsComposeSupported => true;
+	public Task ComposeAsync(EmailMessage message)
+	{
+		var mail = string.Join(" ", new[] { string.Join(", ", message?.To ?? new()), message?.Subject, message?.Body }.Where(s => !string.IsNullOrEmpty(s)));
+		Record("mail: " + (mail.Length > 0 ? mail : "new message"));
+		return Task.CompletedTask;
+	}
 	public bool HasText => clip != null;
 	public Task SetTextAsync(string text) { clip = text; Record("copied: " + text); return Task.CompletedTask; }
 	public Task<string> GetTextAsync() => Task.FromResult(clip);

@@ -22,7 +22,7 @@ public sealed partial class Phone : IDisposable
 	public string DataFolder { get; }
 	/// <summary>Exceptions the app left unhandled on the UI thread (a real phone would have closed the app).</summary>
 	public List<string> Errors { get; } = new();
-	/// <summary>What the app handed to the rest of the phone: "opened: URL", "browser: URL", "shared: ...", "copied: ...", "settings: ...".</summary>
+	/// <summary>What the app handed to the rest of the phone: "opened: URL", "browser: URL", "shared: ...", "copied: ...", "mail: ...", "settings: ...".</summary>
 	public IReadOnlyList<string> Outside => device.Outside;
 	/// <summary>Every toast shown, oldest first.</summary>
 	public List<string> Toasts { get; } = new();
@@ -73,11 +73,13 @@ public sealed partial class Phone : IDisposable
 			case "back": ui.Run(Back); break;
 			case "swipe": ui.Run(() => Swipe(rest)); break;
 			case "scroll": ui.Run(Scroll); break;
+			case "network": device.Network(rest == "on"); break;
+			case "resume": ui.Run(Resume); break;
 			case "go": ui.Run(() => Go(rest)); break;
 			case "notify": Notify(rest); break;
 			case "wait": Thread.Sleep(int.Parse(rest)); break;
 			case "quit": Quit = true; return;
-			default: throw new ArgumentException("unknown command: " + parts[0] + " (tap N|text, longpress N, type N text, back, swipe left|right, scroll, go URL, notify [tap] key=value..., wait MS, quit)");
+			default: throw new ArgumentException("unknown command: " + parts[0] + " (tap N|text, longpress N, type N text, back, swipe [N] left|right|down, scroll, network off|on, resume, go URL, notify [tap] key=value..., wait MS, quit)");
 		}
 		Sync();
 	}

@@ -15,6 +15,7 @@ public sealed partial class Phone
 		public string Text;
 		public Action Tap, LongPress;
 		public Action<string> Type;
+		public Element Element;
 	}
 
 	List<Target> targets = new();
@@ -96,8 +97,8 @@ public sealed partial class Phone
 		var web = e is WebView wv ? Load(wv) : null;
 		// Hidden, transparent, shrunk to nothing, or moved off the screen (a phone is about 390 x 850): a user does not see it.
 		if (e is VisualElement ve && (!ve.IsVisible || ve.Opacity <= 0.01 || ve.Scale <= 0.01 || Math.Abs(ve.TranslationX) >= 300 || Math.Abs(ve.TranslationY) >= 300)) return;
-		// The phone lays out what it draws, with no measuring here: a view not laid out yet gets the height it requests (and its requested width, else the screen's).
-		if (e is VisualElement { Height: <= 0, HeightRequest: > 0 } lv) lv.Layout(new Rect(0, 0, lv.WidthRequest > 0 ? lv.WidthRequest : 390, lv.HeightRequest));
+		// The phone lays out what it draws, with no measuring here: a view not laid out yet gets its requested size, else the screen's width and a line's height.
+		if (e is VisualElement { Height: <= 0 } lv) lv.Layout(new Rect(0, 0, lv.WidthRequest > 0 ? lv.WidthRequest : 390, lv.HeightRequest > 0 ? lv.HeightRequest : 40));
 		string text = null;
 		Target target = null;
 		bool leaf = true;
@@ -156,8 +157,9 @@ public sealed partial class Phone
 			var id = SemanticProperties.GetDescription(e) ?? e.AutomationId ?? e.StyleId;
 			text = (e is Image im && File(im.Source) is { } file ? "image " + file : e.GetType().Name) + (id != null ? $" ({id})" : "");
 		}
-		if (e is View sv && (sv.GestureRecognizers.OfType<SwipeGestureRecognizer>().Any() || sv.GetType().GetMethod("Swipe", new[] { typeof(bool) }) != null)) swipeables.Add(sv);
+		if (e is View sv && (sv is RefreshView || sv.GestureRecognizers.OfType<SwipeGestureRecognizer>().Any() || sv.GetType().GetMethod("Swipe", new[] { typeof(bool) }) != null)) swipeables.Add(sv);
 		if (target != null && e is VisualElement { IsEnabled: false }) { target = null; text += " (disabled)"; }
+		if (target != null) target.Element = e;
 		if (!string.IsNullOrEmpty(text)) Line(depth, text, target);
 		int start = sb.Length;
 		if (!leaf) Nest(target, start, () => Children(e, text == null ? depth : depth + 1));
@@ -194,13 +196,20 @@ public sealed partial class Phone
 		};
 	}
 
-	/// <summary>`swipe left|right|up|down`: the first element on the screen that takes that swipe (a card view, a swipe gesture).</summary>
-	void Swipe(string way)
+	/// <summary>`swipe [N] left|right|up|down`: the first element on the screen (else the innermost around element N) that takes that
+	/// swipe (a card view, a swipe gesture; a pull down on a refresh view refreshes it, as a finger does).</summary>
+	void Swipe(string args)
 	{
-		Render();
+		var words = args.Split(' ', 2);
+		var at = words.Length > 1 ? Find(words[0]).Element : null;
+		var way = words[^1];
+		if (words.Length == 1) Render();
 		var dir = Enum.Parse<SwipeDirection>(way, true);
-		foreach (var v in swipeables)
+		var around = at == null ? swipeables : new List<View>();
+		for (var p = at; p != null; p = p.Parent) if (p is View v && swipeables.Contains(v)) around.Add(v);
+		foreach (var v in around)
 		{
+			if (v is RefreshView refresh) { if (dir == SwipeDirection.Down && refresh.IsEnabled && !refresh.IsRefreshing) { refresh.IsRefreshing = true; return; } continue; }
 			if (v.GetType().GetMethod("Swipe", new[] { typeof(bool) }) is { } swipe && dir is SwipeDirection.Left or SwipeDirection.Right) { swipe.Invoke(v, new object[] { dir == SwipeDirection.Left }); return; }
 			var gestures = v.GestureRecognizers.OfType<SwipeGestureRecognizer>().Where(r => r.Direction.HasFlag(dir)).ToList();
 			gestures.ForEach(r => r.SendSwiped(v, dir));
@@ -235,7 +244,7 @@ public sealed partial class Phone
 				view.Parent = items;
 			}
 			seen[item] = (template, view);
-			if (target != null) Line(d++, "item" + (IsSelected(items, item) ? " (selected)" : ""), target);
+			if (target != null) { target.Element = view; Line(d++, "item" + (IsSelected(items, item) ? " (selected)" : ""), target); }
 			Nest(target, sb.Length, () => { if (view != null) Walk(view, d); else Line(d, item.ToString()); });
 		}
 		if (items is StructuredItemsView s) Draw(s.Header, s.HeaderTemplate, depth);

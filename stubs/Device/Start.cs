@@ -1,5 +1,6 @@
 // Stands in for the phone (an Android device and its host): starting the app as Android does (application, window,
-// activity, lifecycle), the popups that Mopups draws on top, toasts, and push notifications arriving or tapped.
+// activity, lifecycle, to the background and back), the popups that Mopups draws on top, toasts, and push notifications
+// arriving or tapped.
 using Android.Runtime;
 using Mopups.Services;
 using Plugin.Firebase.CloudMessaging;
@@ -35,6 +36,16 @@ public sealed partial class Phone
 		});
 		Sync();
 		return this;
+	}
+
+	/// <summary>`resume`: the user leaves the app (home button) and comes back to it; Android stops and restarts the activity.</summary>
+	void Resume()
+	{
+		var window = (IWindow)Window;
+		window.Deactivated();
+		window.Stopped();
+		window.Resumed();
+		window.Activated();
 	}
 
 	/// <summary>`notify [tap] key=value...`: a push notification arrives (or the user taps it in the notification shade).

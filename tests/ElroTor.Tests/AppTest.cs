@@ -24,12 +24,13 @@ public abstract class AppTest : IDisposable
 		Environment.SetEnvironmentVariable("ELROTOR_API", back.Api);
 	}
 
-	/// <summary>Starts the app (again), keeping the phone's data folder.</summary>
-	protected Phone Start()
+	/// <summary>Starts the app (again), keeping the phone's data folder; the phone first runs the given commands.</summary>
+	protected Phone Start(params string[] first)
 	{
 		Phone?.Dispose();
-		Phone = new Phone(_data).Start();
-		return Phone;
+		Phone = new Phone(_data);
+		Run(first);
+		return Phone.Start();
 	}
 
 	protected void LogIn(string email = "member@example.com", string password = "Member123!")

@@ -38,12 +38,16 @@ public class LoginTests(BackEnd back) : AppTest(back)
 	}
 
 	[Fact]
-	public void J1_a_saved_login_opens_the_main_page_directly()
+	public void J1_a_saved_login_opens_the_main_page_directly_or_after_a_retry_without_internet()
 	{
 		LoggedIn();
 		Start();
 		See("Manage memberships");
 		NotSee("Sign up");
+		Start("network off");
+		See("== NoInternetView ==");
+		Run("network on", "tap Try again");
+		See("Manage memberships");
 	}
 
 	[Fact]
@@ -64,7 +68,8 @@ public class LoginTests(BackEnd back) : AppTest(back)
 	{
 		LoggedIn();
 		Assert.NotEmpty(StoredDeviceToken());
-		// Two unseen notifications come from the back end at login; the badge shows them with the next push.
+		// Two unseen notifications come from the back end at login and show on the badge; the next push adds one.
+		SeeMatch(@"\(bNoty\)\s+2\s");
 		Run("notify title=Class moved body=Spinning starts at 20:30");
 		SeeMatch(@"\(bNoty\)\s+3\s");
 	}
