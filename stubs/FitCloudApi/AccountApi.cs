@@ -83,7 +83,10 @@ static class AccountApi
 			var c = H.Cl(x, b.ClientID);
 			var m = Db.Memberships.FirstOrDefault(m => m.Id == b.ServiceId && m.Card == b.CardId);
 			if (c == null || c.Card != b.CardId || m == null || !m.CanFreeze || !Db.Group.FreezeRequests || b.Type is < 0 or > 3 || string.IsNullOrWhiteSpace(b.Message)) return false;
-			var start = b.StartFreezeDate.Kind == DateTimeKind.Local ? b.StartFreezeDate.ToUniversalTime() : DateTime.SpecifyKind(b.StartFreezeDate, DateTimeKind.Utc);
+			// A monthly freeze sends back the instalment's Date_start as it came, a gym-local value; a date range sends a UTC instant.
+			var start = b.StartFreezeDate.Kind == DateTimeKind.Local ? b.StartFreezeDate.ToUniversalTime()
+				: b.PaymentServiceType == 0 && b.StartFreezeDate.Kind == DateTimeKind.Unspecified ? TimeZoneInfo.ConvertTimeToUtc(b.StartFreezeDate, Db.Tz(m.Gym))
+				: DateTime.SpecifyKind(b.StartFreezeDate, DateTimeKind.Utc);
 			if (b.Type == 0)
 			{
 				if (b.Duration < 1) return false;
@@ -107,12 +110,13 @@ static class AccountApi
 	static IEnumerable<object> Notes(Client c, Func<Note, bool> which) => Db.Notes.Where(n => n.Client == c.Id && which(n)).OrderByDescending(n => n.Created)
 		.Select(n => new { id = n.Id, title = n.Title, body = n.Body, dateCreated = n.Created, isSeen = n.Seen, gymName = Db.Gym(n.Gym)?.Name, data = n.Data, dateNow = n.Created });
 
-	/// <summary>Pending is left to the app: it follows isApproved/isDeclined, which come last.</summary>
+	/// <summary>Pending is left to the app: it follows isApproved/isDeclined, which come last. Dates go out as the gym's local values, with no zone:
+	/// the clock times of creation and change, and the local date on which the freeze starts.</summary>
 	static IEnumerable<object> Freezes(Client c, Func<FreezeReq, bool> which) => Db.Freezes.Where(f => f.Client == c.Id && which(f)).OrderByDescending(f => f.Created)
 		.Select(f => new
 		{
 			id = f.Id, serviceId = f.Service, serviceName = Db.Memberships.FirstOrDefault(m => m.Id == f.Service)?.Name, message = f.Message, type = f.Type,
-			duration = f.Duration, dateCreated = f.Created, dateModified = f.Modified, gymName = Db.Gym(f.Gym)?.Name, recurringId = f.RecurringId,
-			paymentServiceType = f.PaymentType, startFreezeDate = f.StartFreeze, declinedReason = f.DeclinedReason, isApproved = f.Approved, isDeclined = f.Declined
+			duration = f.Duration, dateCreated = Db.Local(f.Gym, f.Created), dateModified = Db.Local(f.Gym, f.Modified), gymName = Db.Gym(f.Gym)?.Name, recurringId = f.RecurringId,
+			paymentServiceType = f.PaymentType, startFreezeDate = Db.Local(f.Gym, f.StartFreeze).Date, declinedReason = f.DeclinedReason, isApproved = f.Approved, isDeclined = f.Declined
 		});
 }

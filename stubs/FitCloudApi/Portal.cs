@@ -97,7 +97,7 @@ static class Portal
 			var m = new Membership
 			{
 				Id = Db.Next(Db.Memberships.Select(m => m.Id)), Card = c.Card, Def = 100 + o.Id, Gym = Gym(x).Id, Name = o.Name, Visits = o.Visits, Price = o.Price,
-				Paid = true, Start = DateTime.UtcNow, End = Db.At(Gym(x).Id, o.Days, "23:59")
+				Paid = true, Start = Db.At(Gym(x).Id, 0, "00:00"), End = Db.At(Gym(x).Id, o.Days, "23:59")
 			};
 			Db.Memberships.Add(m);
 			Db.Products.Add(new Product { Invoice = Db.Next(Db.Products.Select(p => p.Invoice)), Client = c.Id, Id = 900 + o.Id, Name = o.Name, Price = o.Price, Date = DateTime.UtcNow });

@@ -97,9 +97,10 @@ static class H
 		};
 	}
 
+	/// <summary>A membership as MembershipModel; its dates go out as the gym's local calendar values (00:00 and 23:59 of its days), with no zone.</summary>
 	public static object Mem(Membership m, int card) => new
 	{
-		serviceID = m.Id, serviceName = m.Name, date_start = m.Start, date_end = m.End, visitsLeft = Db.VisitsLeft(m), visitsCount = m.Visits,
+		serviceID = m.Id, serviceName = m.Name, date_start = Db.Local(m.Gym, m.Start), date_end = Db.Local(m.Gym, m.End), visitsLeft = Db.VisitsLeft(m), visitsCount = m.Visits,
 		hasntCount = m.Visits == 0, totalPrice = m.Price, isSharedMembership = m.Card != card, gymId = m.Gym, recurring = m.Recurring,
 		recurringId = m.RecurringId, payment = m.Payment, paid = m.Paid, serviceDefinitionID = m.Def, canFreeze = m.CanFreeze,
 		freezeCount = m.FreezeCount, freezeFeePerMonth = m.FreezeFee, isActive = m.Start <= DateTime.UtcNow && DateTime.UtcNow <= m.End, isFrozen = m.Frozen

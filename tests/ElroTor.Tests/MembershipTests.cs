@@ -43,6 +43,7 @@ public class MembershipTests(BackEnd back) : AppTest(back)
 		LoggedIn();
 		Run("tap Manage memberships", "tap Unlimited Monthly");
 		See("Next installments");
+		SeeFlat($"Unlimited Monthly {UtcToLocalTime.GetLocal(DateTime.UtcNow).AddDays(-10):d} - "); // seeded to start on the gym's day today-10
 		var m = (await _api.Membership.GetMembership(Statics.UserInfo.CardID)).Single(x => x.ServiceName == "Unlimited Monthly");
 		var visits = (await _api.Visit.GetVisitsByClientId(Statics.UserInfo.ClientID, m.Date_start, m.Date_end)).Where(v => v.VisitName == m.ServiceName).ToList();
 		var instalments = (await _api.Membership.GetFutureMemberships(Statics.UserInfo.CardID)).Count(x => x.RecurringId == m.RecurringId);
