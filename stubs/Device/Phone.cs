@@ -39,6 +39,7 @@ public sealed partial class Phone : IDisposable
 		device = new Essentials(DataFolder);
 		device.Recorded = Event;
 		device.Install();
+		InstallPermissions();
 	}
 
 	/// <summary>A toast is on the screen for a few seconds.</summary>

@@ -54,20 +54,6 @@ public class BookingTests(BackEnd back) : AppTest(back)
 			Assert.Fail($"'{text}' is not on the screen:\n{Phone.Screen()}");
 	}
 
-	/// <summary>
-	/// MAUI's Permissions.RequestAsync has no implementation on net10.0 (it throws NotImplementedInReferenceAssemblyException),
-	/// and the calendar service asks it before every calendar call without catching: the device calendar job stops there.
-	/// </summary>
-	void StopsAtCalendarPermission(string call)
-	{
-		Assert.True(SpinWait.SpinUntil(() => { lock (Phone.Errors) return Phone.Errors.Any(e => e.Contains(call)); }, 15000), $"{call} did not run");
-		lock (Phone.Errors)
-		{
-			Assert.All(Phone.Errors, e => Assert.Matches(@"NotImplementedInReferenceAssemblyException(.|\n)*Permissions\.RequestAsync", e));
-			Phone.Errors.Clear();
-		}
-	}
-
 	/// <summary>The app started and signed in through its own Infrastructure, for the view model's branches.</summary>
 	async Task<UserModel> SignedIn()
 	{
@@ -140,28 +126,38 @@ public class BookingTests(BackEnd back) : AppTest(back)
 	public async Task J15_cancelling_an_own_booking_removes_it()
 	{
 		LoggedIn();
-		Tap("Reservations", "Spinning");
-		See("Cancel booking");
-		// Opening an own booking looks the class up in the device calendar first.
-		StopsAtCalendarPermission("CalendarService.EventExists");
-		Tap("Cancel booking");
+		// Opening an own booking looks the class up in the device calendar: the phone asks for the permission.
+		Tap("Reservations", "Spinning", "Allow", "Add to calendar", "Add");
+		See("The event was added to your calendar.");
+		Tap("OK", "Cancel booking");
 		See("Are you sure you want to cancel this reservation?");
 		Run("tap 1");
 		See("Your reservation was cancelled.");
 		Assert.False(await _api.Schedule.CheckClientJoinedEventByEventID(1, 124));
+		Tap("Remove");
+		See("The event was removed from your calendar.");
 		Tap("Done");
 		Shows("1 Reservation");
 		NotSee("Spinning");
 	}
 
 	[Fact]
-	public void J16_adding_an_own_booking_to_the_device_calendar_asks_for_calendar_permission()
+	public async Task J16_adding_an_own_booking_to_the_device_calendar_asks_for_calendar_permission()
 	{
 		LoggedIn();
-		Tap("Reservations", "Spinning", "Add to calendar");
-		StopsAtCalendarPermission("CalendarService.EventExists");
-		Tap("Add");
-		StopsAtCalendarPermission("CalendarService.AddEventToCalendar");
+		await OpenClass(123);
+		Tap("Book", "Alex", "With membership", "Book", "Add", "Don't allow");
+		See("The app is not allowed to use your calendar.");
+		Tap("Open");
+		Assert.Contains("settings: com.ralnolix.elrotor", Phone.Outside);
+		// Android asks again after a first refusal.
+		Tap("Done", "Book", "Sam", "With membership", "Book", "Add", "Allow");
+		See("The event was added to your calendar.");
+		Tap("Done");
+		Run("back");
+		Tap("Reservations", "Spinning");
+		See("Event already in calendar");
+		NotSee("Add to calendar");
 	}
 
 	[Fact]

@@ -32,10 +32,7 @@ public class ReservationsTests(BackEnd back) : AppTest(back)
 
 		Run("tap Close", "tap Spinning");
 		See("Cancel booking");
-		// The class page then looks the booking up in the phone's calendar, behind Permissions.RequestAsync,
-		// which has no implementation on net10.0: that is as far as the job runs here.
-		SpinWait.SpinUntil(() => Phone.Errors.Count > 0 || !Phone.Screen().Contains("(loading...)"), 10000);
-		Assert.All(Phone.Errors, e => Assert.Contains("Permissions.RequestAsync", e));
-		Phone.Errors.Clear();
+		// The class page then looks the booking up in the phone's calendar: the phone asks for the permission.
+		See("Allow ElroTor to access your calendar?");
 	}
 }
