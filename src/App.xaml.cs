@@ -78,7 +78,7 @@ public partial class App : Application
     public async void ProccesLogin()
     {
         var email = Preferences.Get("email", "");
-        var password = Preferences.Get("password", "");
+        var password = await SecureStorage.Default.GetAsync("password") ?? "";
         var loginMode = await Login(new LoginModel(email, password));
         switch (loginMode)
         {
@@ -295,17 +295,13 @@ public partial class App : Application
                     AppInfo.Current.Version.Major.ToString());
                 await Task.Delay(1000);
             }
-            else
-            {
-                return;
-            }
         }
 
         Statics.UserInfo = null;
         Preferences.Set("IsFingerprinSet", false);
         Preferences.Set("PinCode", "");
         Preferences.Set("email", "");
-        Preferences.Set("password", "");
+        SecureStorage.Default.Remove("password");
         Preferences.Set("SavedGym", -99);
         Preferences.Set("DefaultMembership", "");
         Preferences.Set("SelectedGymId", -1);

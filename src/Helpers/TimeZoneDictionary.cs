@@ -62,7 +62,7 @@ namespace ElroTor.Helpers
                 {"(UTC-03:00) City of Buenos Aires", new TimeZoneData { DisplayName = "(UTC-03:00) City of Buenos Aires", AndroidIdentifier = "America/Argentina/Buenos_Aires", iOSIdentifier = "America/Argentina/Buenos_Aires" } },
                 {"(UTC-03:00) Greenland", new TimeZoneData { DisplayName = "(UTC-03:00) Greenland", AndroidIdentifier = "America/Godthab", iOSIdentifier = "America/Godthab" } },
                 {"(UTC-03:00) Montevideo", new TimeZoneData { DisplayName = "(UTC-03:00) Montevideo", AndroidIdentifier = "America/Montevideo", iOSIdentifier = "America/Montevideo" } },
-                {"(UTC-03:00) Punta Arenas", new TimeZoneData { DisplayName = "(UTC-03:00) Punta Arenas", AndroidIdentifier = "Pacific/Easter", iOSIdentifier = "Pacific/Easter" } },
+                {"(UTC-03:00) Punta Arenas", new TimeZoneData { DisplayName = "(UTC-03:00) Punta Arenas", AndroidIdentifier = "America/Punta_Arenas", iOSIdentifier = "America/Punta_Arenas" } },
                 {"(UTC-03:00) Saint Pierre and Miquelon", new TimeZoneData { DisplayName = "(UTC-03:00) Saint Pierre and Miquelon", AndroidIdentifier = "America/Miquelon", iOSIdentifier = "America/Miquelon" } },
                 {"(UTC-03:00) Salvador", new TimeZoneData { DisplayName = "(UTC-03:00) Salvador", AndroidIdentifier = "America/Bahia", iOSIdentifier = "America/Bahia" } },
                 {"(UTC-02:00) Coordinated Universal Time-02", new TimeZoneData { DisplayName = "(UTC-02:00) Coordinated Universal Time-02", AndroidIdentifier = "Etc/GMT+2", iOSIdentifier = "America/Noronha" } },

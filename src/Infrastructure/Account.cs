@@ -15,7 +15,7 @@ namespace ElroTor.Infrastructure
 
         public async Task<UserModel> GetClientInfoByEmail(string email)
         {
-            var result = await ApiRequest.Execute<UserModel>($"GetClientInfoByEmail?email={email}", HttpMethod.Get);
+            var result = await ApiRequest.Execute<UserModel>($"GetClientInfoByEmail?email={Uri.EscapeDataString(email)}", HttpMethod.Get);
 
             return result;
         }
@@ -115,7 +115,7 @@ namespace ElroTor.Infrastructure
         /// </summary>
         public async Task<int> ForgetMe(int clientId, int cardId, string email, string forgetMeFirstName, string forgetMeLastName)
         {
-            var result = await ApiRequest.Execute<int>($"ForgetMe?clientId={clientId}&cardId={cardId}&email={email}&forgetMeFirstName={forgetMeFirstName}&forgetMeLastName={forgetMeLastName}", HttpMethod.Post);
+            var result = await ApiRequest.Execute<int>($"ForgetMe?clientId={clientId}&cardId={cardId}&email={Uri.EscapeDataString(email)}&forgetMeFirstName={Uri.EscapeDataString(forgetMeFirstName)}&forgetMeLastName={Uri.EscapeDataString(forgetMeLastName)}", HttpMethod.Post);
 
             return result;
         }

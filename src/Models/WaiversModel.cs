@@ -47,8 +47,8 @@ public partial class WaiversModel : ObservableObject
     {
         if(await App.CheckInternet(true))
         {
-            // Ignores taps while a download runs; the flag is cleared after the viewer opens or
-            // when no URI comes back.
+            // Ignores taps while a download runs; the flag is cleared after the viewer opens,
+            // when no URI comes back or when the download fails.
             if (Downloading)
                 return;
 
@@ -58,7 +58,15 @@ public partial class WaiversModel : ObservableObject
 
             if (!string.IsNullOrWhiteSpace(uri))
             {
-                await DownloadFileTaskAsync(uri, Path.Combine(FileSystem.Current.AppDataDirectory, FileName));
+                try
+                {
+                    await DownloadFileTaskAsync(uri, Path.Combine(FileSystem.Current.AppDataDirectory, FileName));
+                }
+                catch
+                {
+                    App.SomethingWentWrong();
+                    Downloading = false;
+                }
             }
             else
             {
@@ -76,7 +84,7 @@ public partial class WaiversModel : ObservableObject
             if (File.Exists(FileName))
                 File.Delete(FileName);
 
-            var _httpClient = new HttpClient();
+            using var _httpClient = new HttpClient();
 
             using var streamToReadFrom = await _httpClient.GetStreamAsync(uri);
             using (var fileStreamToWrite = new FileStream(FileName, FileMode.CreateNew))

@@ -58,7 +58,7 @@ namespace ElroTor.ViewModels
                         
 
                         Preferences.Set("email", LoginModel.UserName);
-                        Preferences.Set("password", LoginModel.Password);
+                        await SecureStorage.Default.SetAsync("password", LoginModel.Password);
 
                         Preferences.Set("IsFingerprinSet", false);
                         Preferences.Set("PinCode", "");

@@ -13,10 +13,11 @@ namespace ElroTor.Device;
 
 /// <summary>The device services the app calls; what leaves the app (opened, shared, copied, mailed) is kept in <see cref="Outside"/>.</summary>
 sealed class Essentials : IPreferences, IAppInfo, IConnectivity, IBattery, IFileSystem, ILauncher, IBrowser, IShare, IClipboard,
-	IHapticFeedback, IDeviceDisplay, IDeviceInfo, IEmail
+	IHapticFeedback, IDeviceDisplay, IDeviceInfo, IEmail, ISecureStorage
 {
-	readonly string dataDir, prefsFile;
+	readonly string dataDir, prefsFile, secureFile;
 	readonly Dictionary<string, Dictionary<string, string>> prefs;
+	readonly Dictionary<string, string> secure;
 	public readonly List<string> Outside = new();
 	string clip;
 
@@ -27,12 +28,14 @@ sealed class Essentials : IPreferences, IAppInfo, IConnectivity, IBattery, IFile
 		Directory.CreateDirectory(AppDataDirectory);
 		prefsFile = Path.Combine(dataDir, "preferences.json");
 		prefs = File.Exists(prefsFile) ? JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(prefsFile)) : new();
+		secureFile = Path.Combine(dataDir, "securestorage.json");
+		secure = File.Exists(secureFile) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(secureFile)) : new();
 	}
 
 	public void Install()
 	{
 		foreach (var type in new[] { typeof(Preferences), typeof(AppInfo), typeof(Connectivity), typeof(Battery), typeof(FileSystem), typeof(Launcher),
-			typeof(Browser), typeof(Share), typeof(Clipboard), typeof(HapticFeedback), typeof(DeviceDisplay), typeof(DeviceInfo), typeof(Email) })
+			typeof(Browser), typeof(Share), typeof(Clipboard), typeof(HapticFeedback), typeof(DeviceDisplay), typeof(DeviceInfo), typeof(Email), typeof(SecureStorage) })
 			(type.GetMethod("SetDefault", BindingFlags.Static | BindingFlags.NonPublic) ?? type.GetMethod("SetCurrent", BindingFlags.Static | BindingFlags.NonPublic)).Invoke(null, new object[] { this });
 	}
 
@@ -62,6 +65,13 @@ sealed class Essentials : IPreferences, IAppInfo, IConnectivity, IBattery, IFile
 			: Convert.ChangeType(s, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
 		return (T)v;
 	}
+
+	// SecureStorage: the phone's Keystore-backed store, kept apart from the preferences in a file of its own.
+	void SaveSecure() { lock (secure) File.WriteAllText(secureFile, JsonSerializer.Serialize(secure)); }
+	public Task<string> GetAsync(string key) { lock (secure) return Task.FromResult(secure.GetValueOrDefault(key)); }
+	public Task SetAsync(string key, string value) { lock (secure) secure[key] = value; SaveSecure(); return Task.CompletedTask; }
+	bool ISecureStorage.Remove(string key) { bool removed; lock (secure) removed = secure.Remove(key); SaveSecure(); return removed; }
+	public void RemoveAll() { lock (secure) secure.Clear(); SaveSecure(); }
 
 	// AppInfo: the package name decides which gym the app is for.
 	public string PackageName { get; } = Environment.GetEnvironmentVariable("ELROTOR_PACKAGE") is { Length: > 0 } p ? p : "com.ralnolix.elrotor";

@@ -44,6 +44,7 @@ Portal.Map(app);
 var t = app.MapGroup("/test");
 t.MapPost("billing", (bool paid) => Results.Json(new { paid = Db.BillingPaid = paid }));
 t.MapPost("gym", (int gymId, bool cloudQr) => Db.Gym(gymId) is { } g ? Results.Json(new { gymId, cloudQr = g.CloudQr = cloudQr }) : Results.NotFound());
+t.MapPost("zone", (int gymId, string key, string id, int hours) => Db.Gym(gymId) is { } g ? Results.Json(new { gymId, key = g.TimeZoneKey = key, id = g.TimeZoneId = id, hours = g.TimeZone = hours }) : Results.NotFound());
 t.MapPost("ban", (int clientId, bool on) => Db.Clients.FirstOrDefault(c => c.Id == clientId) is { } c ? Results.Json(new { clientId, ban = c.Ban = on }) : Results.NotFound());
 t.MapPost("freeze", (int id, bool approve, string reason) =>
 {
@@ -69,7 +70,7 @@ static class H
 	public static Client ByCard(HttpContext x, int card) => Db.Clients.FirstOrDefault(c => c.Card == card && c.Group == Me(x).Group);
 	public static string Base(HttpContext x) => $"{x.Request.Scheme}://{x.Request.Host}/";
 	/// <summary>The app sends query values unencoded, so a '+' in an email arrives as a space.</summary>
-	public static bool SameEmail(string a, string b) => a != null && b != null && string.Equals(a.Trim(), b.Trim().Replace(' ', '+'), StringComparison.OrdinalIgnoreCase);
+	public static bool SameEmail(string a, string b) => a != null && b != null && string.Equals(a.Trim(), b.Trim(), StringComparison.OrdinalIgnoreCase);
 	/// <summary>Dates come as UTC clock times "yyyy-MM-dd HH:mm".</summary>
 	public static DateTime D(string s) => DateTime.Parse(s, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
 	public static IResult Str(string s) => Results.Json(s);

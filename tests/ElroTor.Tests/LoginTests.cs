@@ -41,6 +41,7 @@ public class LoginTests(BackEnd back) : AppTest(back)
 	public void J1_a_saved_login_opens_the_main_page_directly_or_after_a_retry_without_internet()
 	{
 		LoggedIn();
+		Assert.DoesNotContain("Member123!", File.ReadAllText(Path.Combine(Phone.DataFolder, "preferences.json")));
 		Start();
 		See("Manage memberships");
 		NotSee("Sign up");
@@ -57,6 +58,18 @@ public class LoginTests(BackEnd back) : AppTest(back)
 		Run("tap avatar");
 		See("Log out");
 		Run("tap Log out");
+		See("Sign up");
+		Start();
+		See("Sign up");
+		NotSee("Manage memberships");
+
+		// Without internet the login is ended all the same, once the no-internet message is answered.
+		LoggedIn();
+		Run("tap avatar");
+		See("Log out");
+		Run("network off", "tap Log out");
+		See("No internet connection", 30000);
+		Run("tap OK");
 		See("Sign up");
 		Start();
 		See("Sign up");

@@ -1,4 +1,5 @@
 using System.Text;
+using System.Text.Json.Nodes;
 
 namespace ElroTor.Tests;
 
@@ -12,11 +13,16 @@ public class RegisterTests(BackEnd back) : AppTest(back)
 		See("Sign up");
 		Run("tap Sign up");
 		See("Create an account");
-		Run("type First Nina", "type Last Novak", "type Email nina@example.com", "type Phone 5550100", "type Password Nina1234!", "tap Register");
+		Run("type First Nina", "type Last Novak", "type Email nina+gym@example.com", "type Phone 5550100", "type Password Nina1234!", "tap Register");
 		See("Successful registration");
 		NotSee("Create an account");
-		var login = Back.Http.PostAsync("api/Login", new StringContent("{\"UserName\":\"nina@example.com\",\"Password\":\"Nina1234!\"}", Encoding.UTF8, "application/json")).Result;
+		var login = Back.Http.PostAsync("api/Login", new StringContent("{\"UserName\":\"nina+gym@example.com\",\"Password\":\"Nina1234!\"}", Encoding.UTF8, "application/json")).Result;
 		Assert.Equal("Email confirmation requiered.", login.Content.ReadAsStringAsync().Result);
+
+		// Confirmed, the address with its plus sign logs in.
+		Back.Get(JsonNode.Parse(Back.Get("test/outbox")).AsArray().Last()["body"].GetValue<string>());
+		LogIn("nina+gym@example.com", "Nina1234!");
+		See("Manage");
 	}
 
 	[Fact]

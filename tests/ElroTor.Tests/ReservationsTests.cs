@@ -34,5 +34,13 @@ public class ReservationsTests(BackEnd back) : AppTest(back)
 		See("Cancel booking");
 		// The class page then looks the booking up in the phone's calendar: the phone asks for the permission.
 		See("Allow ElroTor to access your calendar?");
+
+		// A gym in Punta Arenas: the bookings show at its clock time (UTC-3 all year).
+		Back.Post($"test/zone?gymId=1&key={Uri.EscapeDataString("(UTC-03:00) Punta Arenas")}&id=America/Punta_Arenas&hours=-3");
+		Start();
+		Run("tap Reservations");
+		See("Spinning");
+		var spinning = (await new Api().Schedule.GetScheduleByClientId(1, DateTime.UtcNow.Date, DateTime.UtcNow.AddYears(1))).First(r => r.Title == "Spinning");
+		See(spinning.Date.AddHours(-3).ToString("ddd d MMM, HH:mm"));
 	}
 }

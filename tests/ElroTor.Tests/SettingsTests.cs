@@ -63,5 +63,13 @@ public class SettingsTests(BackEnd back) : AppTest(back)
 		var member = Assert.Single(new Api().Account.GetClientsByGroupId(10).Result, c => c.ClientID == 1);
 		Assert.Equal(("Forgotten", "user"), (member.FirstName, member.LastName));
 		Assert.NotEqual("member@example.com", member.Email);
+
+		// An address with a plus sign reaches the back end as it is.
+		Back.Get("account/Register?nameSpace=elrotor&gymId=1&firstName=Ann&lastName=Plus&email=ann%2Bgym%40example.com&password=Ann12345!");
+		Back.Get(System.Text.Json.Nodes.JsonNode.Parse(Back.Get("test/outbox")).AsArray().Last()["body"].GetValue<string>());
+		LogIn("ann+gym@example.com", "Ann12345!");
+		See("Manage");
+		Run("tap avatar", "tap Settings", "tap Deactivate account", "type 4 DELETE", "tap Deactivate");
+		See("Account deactivated");
 	}
 }

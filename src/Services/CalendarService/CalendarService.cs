@@ -226,7 +226,7 @@ namespace ElroTor.Services.CalendarService
 
 
         /// <summary>
-        /// Replaces _calednars with calendars whose access level is 600 or higher, the contributor
+        /// Replaces _calednars with calendars whose access level is 500 or higher, the contributor
         /// level in CalendarContract and the lowest that allows adding events. Rows whose level is
         /// not numeric are skipped.
         /// </summary>
@@ -253,7 +253,7 @@ namespace ElroTor.Services.CalendarService
 
                     if (int.TryParse(accessLevel, out int accessLvlInt))
                     {
-                        if (accessLvlInt >= 600)
+                        if (accessLvlInt >= 500)
                             _calednars.Add(new SelectCalendarModel(displayName, calendarId));
                     }
                 }

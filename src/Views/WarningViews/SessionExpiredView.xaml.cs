@@ -18,7 +18,7 @@ public partial class SessionExpiredView : ContentPage
         // built, even if the member never taps a button.
         Preferences.Set("PinCode", "");
         Preferences.Set("email", "");
-        Preferences.Set("password", "");
+        SecureStorage.Default.Remove("password");
         // Gym and calendar keys reset to numeric markers, not empty strings.
         Preferences.Set("SavedGym", -99);
         Preferences.Set("DefaultMembership", "");
