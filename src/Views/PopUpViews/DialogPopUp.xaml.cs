@@ -51,11 +51,13 @@ public partial class DialogPopUp : PopupPage
 
     private async Task bPrimary_Pressed()
     {
-        // The backdrop fades out before the buttons are disabled, so a second tap during those 50
-        // ms can still start another press.
-        await Services.Animations.RunTogether(Services.Animations.FadeTo(shadow, 0, 50), Services.Animations.FadeTo(fade, 0, 50));
+        // The buttons are disabled before the backdrop fades out, so a second tap on either one
+        // during those 50 ms, or while its own press animation runs, does nothing.
+        if (!bPrimary.IsEnabled)
+            return;
         bPrimary.IsEnabled = false;
         bCancel.IsEnabled = false;
+        await Services.Animations.RunTogether(Services.Animations.FadeTo(shadow, 0, 50), Services.Animations.FadeTo(fade, 0, 50));
         _isOpen = false;
         // Response is set before PopAsync so it is already final when the popup leaves the stack.
         Response = true;
@@ -64,9 +66,11 @@ public partial class DialogPopUp : PopupPage
 
     private async Task bCancel_Pressed()
     {
-        await Services.Animations.RunTogether(Services.Animations.FadeTo(shadow, 0, 50), Services.Animations.FadeTo(fade, 0, 50));
+        if (!bCancel.IsEnabled)
+            return;
         bPrimary.IsEnabled = false;
         bCancel.IsEnabled = false;
+        await Services.Animations.RunTogether(Services.Animations.FadeTo(shadow, 0, 50), Services.Animations.FadeTo(fade, 0, 50));
         _isOpen = false;
         Response = false;
         await Mopups.Services.MopupService.Instance.PopAsync();
@@ -78,13 +82,14 @@ public partial class DialogPopUp : PopupPage
         await Task.Delay(100);
         await Services.Animations.RunTogether(Services.Animations.FadeTo(shadow, 0.5, 250), Services.Animations.FadeTo(fade, 0.5, 250));
 
-        if (Statics.AnimationEnable)
+        // A popup answered or closed during the fade-in starts no pulse.
+        if (Statics.AnimationEnable && !Response.HasValue)
         {
             _isOpen = true;
             Task.Run(async () =>
             {
-                // The pulse loop stops only when a button handler clears _isOpen; the current
-                // cycle of up to 2000 ms still finishes after that.
+                // The pulse loop stops when a button handler or the popup's unloading clears
+                // _isOpen; the current cycle of up to 2000 ms still finishes after that.
                 while (_isOpen)
                 {
                     await Services.Animations.RunTogether(Services.Animations.ScaleTo(eSeccond, 1, 1000), Services.Animations.FadeTo(eSeccond, 0, 2000));
@@ -105,6 +110,7 @@ public partial class DialogPopUp : PopupPage
         // Reached without a button press, e.g. when the popup is removed some other way, so the
         // caller always reads a definite answer, false meaning cancelled.
         if (!Response.HasValue) Response = false;
+        _isOpen = false;
         Statics.IsPopUp = false;
     }
 }
