@@ -1,3 +1,4 @@
+using CommunityToolkit.Maui.Converters;
 using Microsoft.Maui.Controls;
 using ElroTor.ViewModels;
 
@@ -8,6 +9,7 @@ public partial class JoinEventPan : ContentPage
 	private static View BuildJoinBar()
 	{
 		var leadingCurrencyLabel = new Label();
+		leadingCurrencyLabel.SetBinding(Label.TextProperty, nameof(ExplorEventViewModel.Currency));
 		// This path is a string, so renaming Reservation or BackColor is not caught at compile
 		// time, and the colour stays unset.
 		leadingCurrencyLabel.SetBinding(Label.TextColorProperty, "Reservation.BackColor");
@@ -20,7 +22,7 @@ public partial class JoinEventPan : ContentPage
 		var currencyLabel = new Label();
 		currencyLabel.SetBinding(Label.TextProperty, nameof(ExplorEventViewModel.Currency));
 		currencyLabel.SetBinding(Label.TextColorProperty, "Reservation.BackColor");
-		currencyLabel.SetBinding(VisualElement.IsVisibleProperty, nameof(ExplorEventViewModel.CurrencyLeft));
+		currencyLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding(nameof(ExplorEventViewModel.CurrencyLeft), converter: new InvertedBoolConverter()));
 
 		var joinButton = new Button();
 		joinButton.SetBinding(Button.CommandProperty, nameof(ExplorEventViewModel.JoinCommand));
