@@ -91,6 +91,9 @@ public partial class ShowApiErrorView : ContentPage
         string folder = FileSystem.Current.AppDataDirectory;
         string fileName = "errosLog.txt";
         string filePath = Path.Combine(folder, fileName);
+        // A fresh list each time, so opening the page again does not repeat the log's lines and
+        // the worker below fills a list that no page shows yet.
+        Statics.Errors = new List<string>();
         if (File.Exists(filePath))
         {
             await Task.Run(() =>
