@@ -180,7 +180,9 @@ public partial class ExplorEventView : CustomPage
 
     private async void CustomPage_Loaded(object sender, EventArgs e)
     {
-        // Runs on every Loaded event, and _images and stImages are not cleared first.
+        // Runs on every Loaded event, so _images and stImages are cleared first.
+        _images.Clear();
+        stImages.Clear();
         await ExtractImages((ExplorEventViewModel)BindingContext);
     }
 }
