@@ -22,6 +22,8 @@ public partial class CustomButton : Border
     double _oldWithd;
     bool _isBusy;
     bool _isAnimate = true;
+    Thickness _oldPadding;
+    bool _showArrow;
     #endregion
 
     #region Bindable Properties
@@ -396,11 +398,11 @@ public partial class CustomButton : Border
     {
         if(Orientation == StackOrientation.Horizontal)
         {
-            // A left padding of 15 is used as the marker for "not collapsed". It matches the XAML
-            // default of 15,5, so a custom ButtonPading with any other left value makes the first
-            // toggle take the expand branch.
-            if(stMain.Padding.Left == 15)
+            // The spinner not running marks "not collapsed". The padding in use, the XAML default
+            // of 15,5 or a custom ButtonPading, is kept while collapsed and given back on expand.
+            if(!aiLoad.IsRunning)
             {
+                _oldPadding = stMain.Padding;
                 stMain.Padding = new Thickness(5);
                 // In the horizontal layout the button shrinks to a near-square around the spinner:
                 // the width animates from the measured width to Height - 10. Example: a 200-wide,
@@ -409,7 +411,7 @@ public partial class CustomButton : Border
             }
             else
             {
-                stMain.Padding = new Thickness(15, 5);
+                stMain.Padding = _oldPadding;
                 Srink();
             }
             lText.IsVisible = !lText.IsVisible;
@@ -421,9 +423,11 @@ public partial class CustomButton : Border
             aiLoad.Margin = new Thickness(2, 5);
         }
         gridIcon.IsVisible = !gridIcon.IsVisible;
-        // The arrow is flipped only when it is currently shown. On the second toggle ShowArrow
-        // reads the hidden state as false, so the arrow stays hidden after the run ends.
-        if(ShowArrow)
+        // The arrow is flipped only when it was shown as the run started, so an arrow hidden by
+        // the first toggle is shown again by the second.
+        if(!aiLoad.IsRunning)
+            _showArrow = ShowArrow;
+        if(_showArrow)
             iArrow.IsVisible = !iArrow.IsVisible;
         aiLoad.IsVisible = !aiLoad.IsVisible;
         aiLoad.IsRunning = !aiLoad.IsRunning;
