@@ -70,9 +70,9 @@ public partial class HorizontalCalendar : ContentView
             return;
         _isBusy = true;
         ToggleVisibility();
-        if (dayModels == null)
-            dayModels = new();
-        dayModels.Clear();
+        // A new list each load, so the one already bound as the list's items source is never
+        // changed off the UI thread.
+        dayModels = new();
         // Day count uses the month argument, but the dates below use SelectedDay.Month; callers
         // pass SelectedDay's month so both agree.
         int days = DateTime.DaysInMonth(SelectedDay.Year, month);
@@ -141,7 +141,7 @@ public partial class HorizontalCalendar : ContentView
                 // Reservation dates are converted to local time first, so a booking late in the
                 // UTC day can land on the next local day.
                 if (Reservations.Where(x => UtcToLocalTime.GetLocal(x.Date).Date == dayModel.Date.Date).Any())
-                    dayModel.IsHasTasks = true;
+                    MainThread.BeginInvokeOnMainThread(() => dayModel.IsHasTasks = true);
             });
         });
     }
@@ -249,7 +249,8 @@ public partial class HorizontalCalendar : ContentView
 
     private async void cvDays_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
-        if (await App.CheckInternet(true))
+        // An emptied selection picks no day.
+        if (e.CurrentSelection.Count > 0 && await App.CheckInternet(true))
         {
             dayModels.ToList().ForEach(dayModel =>
             {
