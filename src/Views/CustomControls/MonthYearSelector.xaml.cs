@@ -30,6 +30,7 @@ public partial class MonthYearSelector : ContentView
             {
                 control.SelectedMonth = newDateTime.Month;
                 control.SelectedYear = newDateTime.Year;
+                control.SetMounts();
                 await control.SelectDate();
                 // The year label animation runs only on a year change; its direction comes from
                 // _invert, set by the arrow handlers.
@@ -171,8 +172,10 @@ public partial class MonthYearSelector : ContentView
         // Assumes exactly one selected item; an empty selection would throw here.
         var selcted = (MonthModel)e.CurrentSelection[0];
         SelectedMonth = selcted.Month;
-        // Selecting a month always resets the day to the 1st of that month in SelectedYear.
-        SelectedDay = new DateTime(SelectedYear, SelectedMonth, 1);
+        // Selecting another month resets the day to the 1st of that month in SelectedYear; the
+        // month of the day already set, as SelectDate selects it, keeps that day.
+        if (SelectedDay.Month != SelectedMonth || SelectedDay.Year != SelectedYear)
+            SelectedDay = new DateTime(SelectedYear, SelectedMonth, 1);
         cvMonth.ScrollTo(selcted.Month - 1, -1, ScrollToPosition.MakeVisible, true);
         selcted.IsSelcted = true;
     }
@@ -187,8 +190,12 @@ public partial class MonthYearSelector : ContentView
         {
             foreach (var item in _months)
             {
-                item.Value = ChartValues[item.Month - 1];
-                item.Max = max;
+                // The bound month models change on the main thread; only the wait runs off it.
+                await MainThread.InvokeOnMainThreadAsync(() =>
+                {
+                    item.Value = ChartValues[item.Month - 1];
+                    item.Max = max;
+                });
                 // Bars fill one every 250 ms, so a full year takes about three seconds.
                 await Task.Delay(250);
             }
