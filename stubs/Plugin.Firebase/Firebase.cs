@@ -81,6 +81,9 @@ namespace Plugin.Firebase.CloudMessaging
 		/// <summary>Device hook: the app's process ends, and the handlers its code added go with it.</summary>
 		public static void Restart() => (Instance.NotificationReceived, Instance.NotificationTapped) = (null, null);
 
+		/// <summary>Device hook: how many handlers the app's code has on NotificationReceived now.</summary>
+		public static int ReceivedHandlers => Instance.NotificationReceived?.GetInvocationList().Length ?? 0;
+
 		/// <summary>Device hook: a push notification arrives while the app runs.</summary>
 		public static void RaiseNotificationReceived(FCMNotification notification) =>
 			Instance.NotificationReceived?.Invoke(Instance, new FCMNotificationReceivedEventArgs(notification));

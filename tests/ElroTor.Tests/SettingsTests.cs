@@ -1,5 +1,6 @@
 using ElroTor.Infrastructure;
 using ElroTor.Models;
+using Plugin.Firebase.CloudMessaging;
 
 namespace ElroTor.Tests;
 
@@ -19,8 +20,10 @@ public class SettingsTests(BackEnd back) : AppTest(back)
 
 		Run("tap Default gym", "tap ElroTor Riverside");
 		See("ElroTor Riverside");
+		var listening = FirebaseCloudMessagingImplementation.ReceivedHandlers;
 		Run("back", "tap Settings");
 		See("ElroTor Riverside");
+		Assert.Equal(listening, FirebaseCloudMessagingImplementation.ReceivedHandlers); // the closed page's header no longer takes pushes
 
 		Run("tap ContentButton");
 		See("ChangePaymentMethodApp");

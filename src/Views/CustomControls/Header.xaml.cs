@@ -17,9 +17,10 @@ public partial class Header : Border
         
         iLogo.Source = Statics.Logo;
 
-        // Every Header instance adds its own handler to the shared messaging event, so each live
-        // header reacts to the same push.
-        CrossFirebaseCloudMessaging.Current.NotificationReceived += Current_NotificationReceived;
+        // Every Header on a shown page adds its own handler to the shared messaging event, so each
+        // live header reacts to the same push; a header whose page is closed removes it again.
+        Loaded += (s, e) => CrossFirebaseCloudMessaging.Current.NotificationReceived += Current_NotificationReceived;
+        Unloaded += (s, e) => CrossFirebaseCloudMessaging.Current.NotificationReceived -= Current_NotificationReceived;
         
         bBack.Action = new AsyncRelayCommand(bBack_Clicked);
     }
