@@ -15,10 +15,10 @@ public partial class Switch : Grid
       BindableProperty.Create("ErrorCheck", typeof(bool), typeof(Switch), false, BindingMode.OneWayToSource, null, OnErrorCheckPropertyChanged);
 
     public static readonly BindableProperty ActionProperty =
-            BindableProperty.Create("Action", typeof(ICommand), typeof(Switch), null, BindingMode.OneWayToSource, null, OnActionPropertyChanged);
+            BindableProperty.Create("Action", typeof(ICommand), typeof(Switch), null, BindingMode.OneWay, null, OnActionPropertyChanged);
 
     public static readonly BindableProperty CheckedColorProperty =
-            BindableProperty.Create("CheckedColor", typeof(Microsoft.Maui.Graphics.Color), typeof(Switch), Services.Resources.Get<Color>("Primary"), BindingMode.OneWayToSource, null, null);
+            BindableProperty.Create("CheckedColor", typeof(Microsoft.Maui.Graphics.Color), typeof(Switch), Services.Resources.Get<Color>("Primary"), BindingMode.OneWay, null, null);
 
 
     /// <summary>
@@ -100,17 +100,17 @@ public partial class Switch : Grid
         await Services.Animations.TranslateTo(bRadio, x, 0, false, 200);
     }
     /// <summary>
-    /// Shakes between 20 and 25 when checked, or between 0 and 5 when unchecked, four 150 ms steps,
-    /// about 600 ms in all.
+    /// Shakes between 22 and 17 when checked, or between 5 and 0 when unchecked, four 150 ms steps,
+    /// about 600 ms in all, ending where the knob rests.
     /// </summary>
     async Task ShowError()
     {
         if (IsChecked)
         {
-            await Services.Animations.TranslateTo(bRadio, 20, 0, false, 150);
-            await Services.Animations.TranslateTo(bRadio, 25, 0, false, 150);
-            await Services.Animations.TranslateTo(bRadio, 20, 0, false, 150);
-            await Services.Animations.TranslateTo(bRadio, 25, 0, false, 150);
+            await Services.Animations.TranslateTo(bRadio, 22, 0, false, 150);
+            await Services.Animations.TranslateTo(bRadio, 17, 0, false, 150);
+            await Services.Animations.TranslateTo(bRadio, 22, 0, false, 150);
+            await Services.Animations.TranslateTo(bRadio, 17, 0, false, 150);
         }
         else
         {
