@@ -22,10 +22,15 @@ public partial class ScheduleWidget : ContentView
 		if (newvalue != null && control != null)
 		{
 			var value = (IEnumerable<ReservationModel>)newvalue;
-			// An empty collection never calls Fill, so the rows already shown remain.
+			// An empty collection never calls Fill; it clears the rows and blocks already shown.
 			if (value.Any())
 			{
 				control.Fill();
+			}
+			else
+			{
+				control.mainVs.Children.Clear();
+				control.mainG.Children.Clear();
 			}
 		}
 	}
@@ -79,17 +84,19 @@ public partial class ScheduleWidget : ContentView
 
 	private async Task FillContent()
 	{
-		this.mainG.Children.Clear();
 		// Width is read only after the delay, because a MAUI view reports -1 before its first
-		// layout.
+		// layout. The blocks are cleared after it, so of two runs within the delay the later
+		// one replaces the earlier one's blocks.
 		await Task.Delay(1000);
+		this.mainG.Children.Clear();
 		var w = this.mainG.Width;
 		ReservationModel prevContent = null;
 		double токМаржин = 0;
 		var Converted = this.ScheduleContnet.OrderBy(x => x.Date);
 		foreach (var content in Converted)
 		{
-			var ustartDuration = UtcToLocalTime.GetLocal(content.Date) - this._firstHour.Value;
+			// Measured from the top of the first hour, as the hour rows and the time line are.
+			var ustartDuration = UtcToLocalTime.GetLocal(content.Date) - this._firstHour.Value.Date.AddHours(this._firstHour.Value.Hour);
 			// The scale is 70 px per hour. A 90-minute booking is 105 px tall.
 			var pixles = 70d / 60d;
 			var uMaxLeft = pixles * ustartDuration.TotalMinutes;
