@@ -84,8 +84,8 @@ public partial class CustomPage
         get {  return _content; }
         set
         {
-            // Each assignment adds another child to row 1 without removing the previous one, so
-            // replaced content stays in the grid beneath the new view.
+            // Each assignment takes the previous content out of row 1 before adding the new one.
+            mainGrid.Children.Remove(_content);
             _content = value;
             Grid.SetRow(_content, 1);
             // Reads AnimatedNavigation at assignment time, so it must be set before PageContent or

@@ -64,6 +64,8 @@ namespace ElroTor.Views.CustomControls
         {
 
             await Animations.FadeTo(lHand, 1, 250);
+            // The banner faded out at the end of an earlier run is made visible again.
+            gInfo.Opacity = 1;
             await Task.Delay(250);
             // Not awaited, so the following delay sets the pause before the next step.
             Animations.CustomAnimation(gInfo, "ExpandInfoRefresg", (x) => gInfo.HeightRequest = x, 0, 30, 250);
