@@ -10,13 +10,21 @@ var app = builder.Build();
 Db.Load();
 
 // One request at a time keeps the in-memory data consistent; /api/ calls other than Login and GetGeneralInfo need a live Bearer token.
+// A test can make one endpoint fail (500) or answer its next call late (the wait is outside the gate, so other calls go on).
 var gate = new SemaphoreSlim(1);
 app.Use(async (x, next) =>
 {
+	var p = x.Request.Path.Value ?? "";
+	if (Db.Slow is { } slow && p.Equals("/api/" + slow.Path, StringComparison.OrdinalIgnoreCase)) { Db.Slow = null; await Task.Delay(slow.Ms); }
 	await gate.WaitAsync();
 	try
 	{
-		var p = x.Request.Path.Value ?? "";
+		if (Db.Failing != null && p.Equals("/api/" + Db.Failing, StringComparison.OrdinalIgnoreCase))
+		{
+			x.Response.StatusCode = 500;
+			await x.Response.WriteAsync("Internal Server Error");
+			return;
+		}
 		if (p.StartsWith("/api/", StringComparison.OrdinalIgnoreCase) && !p.Equals("/api/Login", StringComparison.OrdinalIgnoreCase)
 			&& !p.Equals("/api/GetGeneralInfo", StringComparison.OrdinalIgnoreCase))
 		{
@@ -55,6 +63,9 @@ t.MapPost("freeze", (int id, bool approve, string reason) =>
 	Db.Notify(f.Client, f.Gym, "Membership request " + (approve ? "approved" : "declined"), $"Your request for {m?.Name} was {(approve ? "approved" : "declined")}.");
 	return Results.Json(new { id, approved = approve });
 });
+t.MapPost("name", (int clientId, string first) => Db.Clients.FirstOrDefault(c => c.Id == clientId) is { } c ? Results.Json(new { clientId, first = c.First = first }) : Results.NotFound());
+t.MapPost("fail", (string path) => Results.Json(new { fail = Db.Failing = path }));
+t.MapPost("slow", (string path, int ms) => { Db.Slow = (path, ms); return Results.Json(new { path, ms }); });
 t.MapGet("outbox", () => Db.Mails);
 t.MapPost("reset", () => { Db.Load(); return Results.Ok(); });
 

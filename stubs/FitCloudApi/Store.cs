@@ -63,6 +63,9 @@ public static class Db
 	public static Dictionary<string, Token> Tokens = [];
 	/// <summary>Billing answer of the portal's purchase and card pages; false (unpaid) unless a test sets it.</summary>
 	public static bool BillingPaid;
+	/// <summary>An /api/ endpoint that answers 500, and one whose next call is answered late; none unless a test sets them.</summary>
+	public static string Failing;
+	public static (string Path, int Ms)? Slow;
 
 	public static void Load()
 	{
@@ -82,7 +85,7 @@ public static class Db
 		foreach (var w in Waivers) { w.Uploaded = At(w.Gym, w.Day, "10:00"); Sign(w, Clients.First(c => c.Id == w.Client)); }
 		foreach (var d in Deposits) d.Date = At(Group.MainGym, d.Day, "12:00");
 		foreach (var f in Freezes) { f.Created = At(Group.MainGym, f.Day, "10:00"); f.Modified = f.Created.AddDays(1); f.StartFreeze = f.Created.AddDays(7); }
-		Tokens.Clear(); Mails.Clear(); BillingPaid = false;
+		Tokens.Clear(); Mails.Clear(); BillingPaid = false; Failing = null; Slow = null;
 	}
 
 	/// <summary>Fills a waiver document's name, file and text from its gym and client.</summary>
