@@ -348,7 +348,9 @@ public partial class AddMembershipRequestViewModel : ObservableObject
 
     private void CalMaxDuration(int recurringId)
     {
-        if (recurringId == -1)
+        // Without the future memberships (their call returned null) the open periods are
+        // unknown, so the gym-wide limit applies as for -1.
+        if (recurringId == -1 || _recuring is null)
         {
             MaxDuration = _maxDuration;
         }

@@ -101,5 +101,12 @@ public class MembershipTests(BackEnd back) : AppTest(back)
 		Run("tap +", "tap +", "tap +");
 		SeeFlat("Duration button \"-\" 2 button \"+\" / 2"); // two unpaid instalments are left to freeze
 		Assert.Empty(await _api.Account.GetUnapprovedFreezeRequestsByClientId(Statics.UserInfo.ClientID));
+
+		// Without the upcoming instalments (the back end fails them) a membership can still be chosen.
+		Back.Post("test/fail?path=GetFutureMemberships");
+		Run("tap Close", "tap Create new request");
+		See("Something went wrong");
+		Run("tap OK", "tap Not selected", "tap Unlimited Monthly", "wait 400");
+		SeeFlat("Membership Unlimited Monthly");
 	}
 }
