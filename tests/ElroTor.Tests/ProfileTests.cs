@@ -32,8 +32,10 @@ public class ProfileTests(BackEnd back) : AppTest(back)
 		Run("tap Open the list");
 		See("Riverside gym waiver");
 		See("Central gym waiver");
-		Run("type searchbar Central");
+		Run("scroll", "type searchbar Central"); // the search comes while the list loads more
 		Assert.True(SpinWait.SpinUntil(() => !Phone.Screen().Contains("Riverside gym waiver"), 5000), Phone.Screen());
+		Run("wait 1500");
+		NotSee("Riverside gym waiver");
 		See("Central gym waiver");
 		Run("tap 4"); // the one item left ([1] is the page's own grid, which closes it)
 		string opened = null;

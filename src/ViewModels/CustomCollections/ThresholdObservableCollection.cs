@@ -73,27 +73,37 @@ public class ThresholdObservableCollection<T> : ObservableCollection<T>
     }
 
     /// <summary>
-    /// Runs on a thread-pool thread, so Clear and the adds raise collection-change events off the
-    /// UI thread.
+    /// The timer elapses on a thread-pool thread, so the list is rebuilt on the UI thread, where
+    /// the bound list view reads it.
     /// </summary>
     private async void Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
     {
         _SearchTimer.Stop();
-        // With blank Search and Filter, SearchList is not rebuilt and paging restarts from
-        // AllList.
-        Clear();
-        if (!string.IsNullOrWhiteSpace(Search) || !string.IsNullOrWhiteSpace(Filter))
+        await MainThread.InvokeOnMainThreadAsync(async () =>
         {
-            SearchList = AllList.Where(_searchPredict).ToObservableCollection();
-        }
-        _lasttIndex = 0;
-        await FillMore();
+            // A page still loading finishes first, so it cannot add items of the old list after
+            // the clear, nor keep the new first page from loading.
+            while (IsBusy)
+            {
+                await Task.Delay(50);
+            }
+            // With blank Search and Filter, SearchList is not rebuilt and paging restarts from
+            // AllList.
+            Clear();
+            _isFiltered = false;
+            if (!string.IsNullOrWhiteSpace(Search) || !string.IsNullOrWhiteSpace(Filter))
+            {
+                SearchList = AllList.Where(_searchPredict).ToObservableCollection();
+            }
+            _lasttIndex = 0;
+            await FillMore();
+        });
     }
 
     public async Task FilterList()
     {
         Clear();
-        // Once set, this flag is never cleared here, so later FillMore calls keep reading
+        // The flag stays set until Search or Filter changes, so later FillMore calls keep reading
         // SearchList.
         _isFiltered = true;
         SearchList = AllList.Where(_searchPredict).ToObservableCollection();
