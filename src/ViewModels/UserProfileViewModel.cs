@@ -247,6 +247,7 @@ namespace ElroTor.ViewModels
                     if (user != null)
                     {
                         Statics.UserInfo = user;
+                        UserModel = user;
                     }
                     await GetWaivers();
                     await Task.Delay(1000);

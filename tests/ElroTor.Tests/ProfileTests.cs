@@ -19,7 +19,10 @@ public class ProfileTests(BackEnd back) : AppTest(back)
 	public void A_waiver_signed_in_the_portal_is_counted_listed_found_and_opened()
 	{
 		LoggedIn();
-		Run("tap avatar", "tap Sign a new waiver");
+		Run("tap avatar");
+		See("1 waiver");
+		Back.Post("test/name?clientId=1&first=Alexander"); // the gym updates the member's name meanwhile
+		Run("tap Sign a new waiver");
 		See("Select gym");
 		Run("tap ElroTor Central");
 		See("Central gym waiver");
@@ -27,6 +30,7 @@ public class ProfileTests(BackEnd back) : AppTest(back)
 		See("Waiver created");
 		Run("tap Cancel");
 		See("2 waivers");
+		See("Alexander");
 		Assert.DoesNotContain("WebPortalView", Phone.Screen());
 
 		Run("tap Open the list");
