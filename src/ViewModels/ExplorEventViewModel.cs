@@ -152,10 +152,11 @@ namespace ElroTor.ViewModels
             if (internet)
             {
 
-                // This return skips the reset at the end of the method, so IsRefreshing stays true
-                // and _loaded stays false.
+                // This return skips the rest of the method, so _loaded stays false; the spinner
+                // is stopped first.
                 if (Reservation == null)
                 {
+                    IsRefreshing = false;
                     return;
                 }
 
@@ -187,9 +188,9 @@ namespace ElroTor.ViewModels
                     await GoBack();
                 }
             }
-            // The offline path also reaches this point and dereferences Reservation, which is
-            // unchecked when there is no connection.
-            if (!Reservation.IsPublicView)
+            // The offline path also reaches this point, where Reservation is unchecked and may
+            // still be null.
+            if (Reservation != null && !Reservation.IsPublicView)
             {
                 await CheckEventExisistInDevice();
 
@@ -346,7 +347,7 @@ namespace ElroTor.ViewModels
                             _process.EditProcess(0, LocalizationHelper.GetText("SomethingWentWrong"), LocalizationHelper.GetText("EventNotFoundText"), false, "\uE001", Colors.Red, true);
                             break;
                         case 5:
-                            _process.EditProcess(0, LocalizationHelper.GetText("NoSubscriptioFoundTitle"), LocalizationHelper.GetText("NoSubscriptioFoundTitle"), false, "\uEA67", Colors.Red, true);
+                            _process.EditProcess(0, LocalizationHelper.GetText("NoSubscriptioFoundTitle"), LocalizationHelper.GetText("NoSubscriptioFoundText"), false, "\uEA67", Colors.Red, true);
                             break;
                         case 6:
                             _process.EditProcess(0, LocalizationHelper.GetText("NoEnoughDepositTitle"), LocalizationHelper.GetText("NoEnoughDepositText"), false, "\uEF63", Colors.Red, true);
@@ -702,9 +703,9 @@ namespace ElroTor.ViewModels
                 {
                     _process.AddProcess(LocalizationHelper.GetText("CancelingReservation"), "", true);
                     await MopupService.Instance.PushAsync(_process);
-                    // Cancellation uses SelectedUser, which is null after CloseJoin clears it when
-                    // more than one profile exists.
-                    bool status = await _api.Schedule.LeavePublicEvent(Reservation.Id, SelectedUser.ClientID, Reservation.GymId);
+                    // Cancellation is for the selected profile. With more than one profile a booking
+                    // opened from the home page comes with none: it is the signed-in member's.
+                    bool status = await _api.Schedule.LeavePublicEvent(Reservation.Id, SelectedUser?.ClientID ?? Statics.UserInfo.ClientID, Reservation.GymId);
 
                     if (status)
                     {
@@ -763,11 +764,10 @@ namespace ElroTor.ViewModels
             }
             // With several profiles the selection is reset, so the next opening starts empty. With
             // one profile the auto-selection is kept, because nothing would reselect it.
-            if (ConectedUser.Count > 1)
+            // ConectedUser is null when the profiles never loaded; there is then nothing to reset.
+            if (ConectedUser?.Count > 1)
             {
 
-                // ConectedUser.Count has already been read in the condition above, so this null
-                // check cannot guard it.
                 if (ConectedUser != null)
                 {
                     ConectedUser.ToList().ForEach(x => x.IsSelected = false);

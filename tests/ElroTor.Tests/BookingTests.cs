@@ -139,6 +139,13 @@ public class BookingTests(BackEnd back) : AppTest(back)
 		Tap("Done");
 		Shows("1 Reservation");
 		NotSee("Spinning");
+
+		// The home page opens an own booking with no profile selected (the member has two): it is the member's.
+		var vm = new ExplorEventViewModel(_api) { Reservation = await _api.Schedule.GetScheduleContentById(200) };
+		MainThread.BeginInvokeOnMainThread(() => vm.CancelEventCommand.Execute(null));
+		Run("tap 1");
+		See("Your reservation was cancelled.");
+		Assert.False(await _api.Schedule.CheckClientJoinedEventByEventID(1, 200));
 	}
 
 	[Fact]
@@ -181,7 +188,7 @@ public class BookingTests(BackEnd back) : AppTest(back)
 	[InlineData(2, "No free places", "There are no free places for this event.")]
 	[InlineData(3, "Already booked", "You already have a reservation for this event.")]
 	[InlineData(4, "Something went wrong", "The event was not found.")]
-	[InlineData(5, "No valid membership found", "No valid membership found")]
+	[InlineData(5, "No valid membership found", "You have no valid membership for this event.")]
 	[InlineData(6, "Not enough deposit", "Your deposit is not enough to book this event.")]
 	[InlineData(7, "No profile selected", "Please select a profile.")]
 	[InlineData(8, "Something went wrong", "The schedule was not found.")]
