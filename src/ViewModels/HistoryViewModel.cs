@@ -51,6 +51,7 @@ namespace ElroTor.ViewModels
 
 		private DateTime _startDate;
 		private DateTime _endDate;
+		private readonly SemaphoreSlim _fill = new(1, 1);
 
 		#endregion
 
@@ -75,10 +76,12 @@ namespace ElroTor.ViewModels
 
 		/// <summary>
 		/// Runs on each SelectedDay change once Showed is set; async void, so callers cannot await
-		/// the loads and a second change can overlap a load still in progress.
+		/// the loads. A second change waits for a load still in progress, so the month window and
+		/// the lists are not shared between two runs.
 		/// </summary>
 		private async void FillSubsAndVisits(DateTime oldValue, DateTime newValue)
 		{
+			await _fill.WaitAsync();
 			// Month window in UTC: first instant of the selected month through one second before
 			// the next month starts, so a December date ends just before January 1 of the next
 			// year.
@@ -108,6 +111,7 @@ namespace ElroTor.ViewModels
 			// Cleared on both the online and offline paths so the pull-to-refresh spinner always
 			// stops.
 			IsRefreshing = false;
+			_fill.Release();
 		}
 
 		private async Task GetMemberships()

@@ -58,6 +58,11 @@ public class HistoryTests(BackEnd back) : AppTest(back)
 		See($"date {day:yyyy-MM-dd}");
 		Run("back");
 		SeeFlat(item); // the detail left the visit's time as it was
+
+		// Another month, then this one again while the other month's visits are still on their way.
+		Back.Post("test/slow?path=GetVisitsByClientId&ms=6000");
+		Run($"tap {Abbr(DateTime.UtcNow.Month)}", $"tap {Abbr(day.Month)}", "wait 7000");
+		SeeFlat(item);
 	}
 
 	[Fact]
