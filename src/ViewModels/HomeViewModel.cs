@@ -355,7 +355,7 @@ public partial class HomeViewModel : ObservableObject
             });
 
             // Passes are excluded, so only classes appear in the gym schedule preview.
-            GymSchedule = reservations.Where(x => !x.IsPass).Take(5).OrderBy(x => x.Date).ToObservableCollection();
+            GymSchedule = reservations.Where(x => !x.IsPass).OrderBy(x => x.Date).Take(5).ToObservableCollection();
         }
     }
 
@@ -812,12 +812,14 @@ public partial class HomeViewModel : ObservableObject
                 await Task.Delay(250);
 
                 var result = await _api.Membership.GenerateQRCode(Statics.UserInfo.ClientID, Statics.UserInfo.CardID, SelectedMembership.ServiceID, SelectedMembership.ServiceDefinitionID, DateTime.Now.Date.ToUniversalTime(), SelectedMembership.GymId);
+                // The loader is hidden on every answer: a code, the visit limit or none.
+                ShowLoad = false;
 
                 if (result != null)
                 {
                     if (result.HasReachedMaxVisits)
                     {
-                        await ShowDialog.Show(LocalizationHelper.GetText("ReachedVisitTitle"), LocalizationHelper.GetText("ReachedVisitTitle"), ShowDialog.Type.Info, "OK");
+                        await ShowDialog.Show(LocalizationHelper.GetText("ReachedVisitTitle"), LocalizationHelper.GetText("ReachedVisitText"), ShowDialog.Type.Info, "OK");
                         // Calling OpenQr while IsQr is still true takes its close branch, which
                         // reverts the full-screen QR after the visit limit dialog.
                         await OpenQr();
@@ -826,8 +828,6 @@ public partial class HomeViewModel : ObservableObject
                     // The server code is stored on the selected membership, which the card binds
                     // to. It replaces any earlier code for that membership.
                     SelectedMembership.DynamicCode = result.QRCode;
-                    
-                    ShowLoad = false;
 
                     ElroTor.Services.Animations.CustomAnimation(Statics.CurrentPage, "scaleUpQR",
                     (x) =>
