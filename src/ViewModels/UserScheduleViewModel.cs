@@ -355,7 +355,7 @@ namespace ElroTor.ViewModels
             {
                 if (await ShowDialog.Show(LocalizationHelper.GetText("QuestionRemoveWaitingListTitle"), LocalizationHelper.GetText("QuestionRemoveWaitingListText"), ShowDialog.Type.Question, LocalizationHelper.GetText("RemovеМе")))
                 {
-                    if (await _api.Schedule.RemoveFromWaitingList(Statics.UserInfo.ClientID, reservation.WaitingListID))
+                    if (await _api.Schedule.RemoveFromWaitingList(SelectedUser.ClientID, reservation.WaitingListID))
                     {
                         WaitingList.Remove(reservation);
                     }

@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using ElroTor.Infrastructure;
+using ElroTor.Models;
 
 namespace ElroTor.Tests;
 
@@ -13,6 +14,9 @@ public class ReservationsTests(BackEnd back) : AppTest(back)
 	public async Task My_reservations_list_each_members_bookings_and_the_waiting_list_can_be_left()
 	{
 		LoggedIn();
+		var api = new Api();
+		Assert.Equal(1, await api.Schedule.JoinWaitingList(new JoinEvenetModel(310, 2, "family@example.com", "Sam", "Member",
+			"en", "", "", 1, "", "", 2, 0, 0, "", "", false))); // Sam waits for the full class 310 too
 		Run("tap Reservations");
 		See("Spinning");
 		SeeCount(2, "Reservations");
@@ -21,7 +25,10 @@ public class ReservationsTests(BackEnd back) : AppTest(back)
 		SeeCount(1, "Reservation");
 		See("Yoga");
 		NotSee("Spinning");
-		Run("tap Sam Member", "tap Alex");
+		Run("tap Waiting list", "tap Remove", "tap Remove me");
+		See("No events found");
+		Assert.Empty(await api.Schedule.GetClientWaitingListByClientId(2));
+		Run("tap Close", "tap Sam Member", "tap Alex");
 		See("Spinning");
 
 		Run("tap Waiting list");
