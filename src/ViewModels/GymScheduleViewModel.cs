@@ -749,21 +749,24 @@ public partial class GymScheduleViewModel : ObservableObject
     }
 
     /// <summary>
-    /// Elapsed runs on a thread-pool thread, not the UI thread. The timer is stopped first so a
-    /// slow fill does not overlap the next tick.
+    /// Elapsed runs on a thread-pool thread, not the UI thread, so the lists are filled on the UI
+    /// thread. The timer is stopped first so a slow fill does not overlap the next tick.
     /// </summary>
     private async void Timer_Elapsed(object sender, ElapsedEventArgs e)
     {
         _SearchTimer.Stop();
 
-        await FillAreas(FilterSearch);
-        await FillInstructors(FilterSearch);
-        await FillEvents(FilterSearch);
+        await MainThread.InvokeOnMainThreadAsync(async () =>
+        {
+            await FillAreas(FilterSearch);
+            await FillInstructors(FilterSearch);
+            await FillEvents(FilterSearch);
 
-        // All sections are expanded so that matches from the search are visible.
-        EventExpand = true;
-        AreaExpand = true;
-        InstructorExpand = true;
+            // All sections are expanded so that matches from the search are visible.
+            EventExpand = true;
+            AreaExpand = true;
+            InstructorExpand = true;
+        });
     }
 
     partial void OnFilterSearchChanged(string value)
@@ -812,6 +815,11 @@ public partial class GymScheduleViewModel : ObservableObject
             // the dictionary is empty and All returns true, so every reservation passes.
             return groupedPredicates.All(group => group.Value.Any(predicate => predicate(reservation)));
         });
+        // No month is cached when the schedule has not loaded yet, so there is nothing to filter.
+        if (_reservationsAll == null)
+        {
+            return;
+        }
         // Sorting the cached month here keeps later restores in date order.
         _reservationsAll = _reservationsAll.OrderBy(x => x.Date).ToArray();
         result.AddRange(_reservationsAll.Where(predicate));

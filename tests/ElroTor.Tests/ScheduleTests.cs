@@ -81,5 +81,17 @@ public class ScheduleTests(BackEnd back) : AppTest(back)
 		Run("tap Cycling studio", "tap Close");
 		See("Personal Training");
 		See("Zone: Cycling studio");
+
+		// The schedule does not load (the back end fails it); a filter applied then finds nothing to filter.
+		Back.Post("test/fail?path=GetSchedules");
+		Start();
+		Run("tap Schedule");
+		See("Something went wrong");
+		Run("tap OK", "tap Filter");
+		See("Zones");
+		Run("tap 4"); // the Zones switch
+		See("Cycling studio");
+		Run("tap Cycling studio", "tap Filter");
+		See("Try again");
 	}
 }
