@@ -76,6 +76,7 @@ namespace ElroTor.ViewModels
                 if (noty == null || eldNoty == null)
                 {
                     App.SomethingWentWrong();
+                    IsBusy = false;
                     return;
                 }
                 Notifications.AllLoaded = false;
