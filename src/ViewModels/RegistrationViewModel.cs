@@ -28,10 +28,11 @@ public partial class RegistrationViewModel : ObservableObject
         };
 
         // One indicator entry per step. It must hold as many entries as Views, because
-        // OnSelectedIndexChanged indexes it with the step number.
+        // OnSelectedIndexChanged indexes it with the step number. The first starts selected, as
+        // setting SelectedIndex to its initial 0 raises no change.
         Index = new()
         {
-            new("",""),
+            new("","", true),
             new("",""),
             new("",""),
             new("","")
