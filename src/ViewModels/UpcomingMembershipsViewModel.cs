@@ -123,6 +123,7 @@ public partial class UpcomingMembershipsViewModel(Infrastructure.Api api) : Obse
         if (IsBusy)
             return;
 
+        var previous = SelectedMembership;
         SubscriptionsDistinct.Where(x => x != model).ToList().ForEach(y => y.IsSelected = false);
 
         model.IsSelected = !model.IsSelected;
@@ -131,11 +132,13 @@ public partial class UpcomingMembershipsViewModel(Infrastructure.Api api) : Obse
         else
             SelectedMembership = -1;
 
-        // With no internet the toggle is undone, though the other chips stay cleared and
-        // SelectedMembership keeps its new value.
+        // With no internet the earlier choice comes back: its chip and SelectedMembership.
         if (await App.CheckInternet(true))
             await GetMemberships();
         else
-            model.IsSelected = !model.IsSelected;
+        {
+            SelectedMembership = previous;
+            SubscriptionsDistinct.ToList().ForEach(y => y.IsSelected = y.Id == previous);
+        }
     }
 }
