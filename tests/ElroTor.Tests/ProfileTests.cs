@@ -19,7 +19,10 @@ public class ProfileTests(BackEnd back) : AppTest(back)
 	public void A_waiver_signed_in_the_portal_is_counted_listed_found_and_opened()
 	{
 		LoggedIn();
-		Run("tap avatar", "tap Sign a new waiver");
+		Run("tap avatar");
+		See("1 waiver");
+		Back.Post("test/name?clientId=1&first=Alexander"); // the gym updates the member's name meanwhile
+		Run("tap Sign a new waiver");
 		See("Select gym");
 		Run("tap ElroTor Central");
 		See("Central gym waiver");
@@ -27,13 +30,16 @@ public class ProfileTests(BackEnd back) : AppTest(back)
 		See("Waiver created");
 		Run("tap Cancel");
 		See("2 waivers");
+		See("Alexander");
 		Assert.DoesNotContain("WebPortalView", Phone.Screen());
 
 		Run("tap Open the list");
 		See("Riverside gym waiver");
 		See("Central gym waiver");
-		Run("type searchbar Central");
+		Run("scroll", "type searchbar Central"); // the search comes while the list loads more
 		Assert.True(SpinWait.SpinUntil(() => !Phone.Screen().Contains("Riverside gym waiver"), 5000), Phone.Screen());
+		Run("wait 1500");
+		NotSee("Riverside gym waiver");
 		See("Central gym waiver");
 		Run("tap 4"); // the one item left ([1] is the page's own grid, which closes it)
 		string opened = null;
