@@ -80,7 +80,7 @@ static class H
 	public static Client Cl(HttpContext x, int id) => Db.Clients.FirstOrDefault(c => c.Id == id && c.Group == Me(x).Group);
 	public static Client ByCard(HttpContext x, int card) => Db.Clients.FirstOrDefault(c => c.Card == card && c.Group == Me(x).Group);
 	public static string Base(HttpContext x) => $"{x.Request.Scheme}://{x.Request.Host}/";
-	/// <summary>The app sends query values unencoded, so a '+' in an email arrives as a space.</summary>
+	/// <summary>Emails match whatever their case and surrounding spaces.</summary>
 	public static bool SameEmail(string a, string b) => a != null && b != null && string.Equals(a.Trim(), b.Trim(), StringComparison.OrdinalIgnoreCase);
 	/// <summary>Dates come as UTC clock times "yyyy-MM-dd HH:mm".</summary>
 	public static DateTime D(string s) => DateTime.Parse(s, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
