@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.Json.Nodes;
 
 namespace ElroTor.Tests;
 
@@ -52,6 +53,9 @@ public sealed class BackEnd : IDisposable
 	public string Post(string path) => Http.PostAsync(path, null).Result.Content.ReadAsStringAsync().Result;
 
 	public string Get(string path) => Http.GetStringAsync(path).Result;
+
+	/// <summary>Follows the link of the newest mail in the back end's outbox, as its reader would.</summary>
+	public string OpenLastMail() => Get(JsonNode.Parse(Get("test/outbox")).AsArray().Last()["body"].GetValue<string>());
 
 	public void Dispose()
 	{

@@ -1,5 +1,4 @@
 using System.Text;
-using System.Text.Json.Nodes;
 
 namespace ElroTor.Tests;
 
@@ -20,7 +19,7 @@ public class RegisterTests(BackEnd back) : AppTest(back)
 		Assert.Equal("Email confirmation requiered.", login.Content.ReadAsStringAsync().Result);
 
 		// Confirmed, the address with its plus sign logs in.
-		Back.Get(JsonNode.Parse(Back.Get("test/outbox")).AsArray().Last()["body"].GetValue<string>());
+		Back.OpenLastMail();
 		LogIn("nina+gym@example.com", "Nina1234!");
 		See("Manage");
 	}

@@ -69,7 +69,7 @@ public class SettingsTests(BackEnd back) : AppTest(back)
 
 		// An address with a plus sign reaches the back end as it is.
 		Back.Get("account/Register?nameSpace=elrotor&gymId=1&firstName=Ann&lastName=Plus&email=ann%2Bgym%40example.com&password=Ann12345!");
-		Back.Get(System.Text.Json.Nodes.JsonNode.Parse(Back.Get("test/outbox")).AsArray().Last()["body"].GetValue<string>());
+		Back.OpenLastMail();
 		LogIn("ann+gym@example.com", "Ann12345!");
 		See("Manage");
 		Run("tap avatar", "tap Settings", "tap Deactivate account", "type 4 DELETE", "tap Deactivate");
