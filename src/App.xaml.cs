@@ -227,7 +227,7 @@ public partial class App : Application
         }
     }
 
-    private static async Task GetNoty(bool isFormResume = false)
+    private static async Task GetNoty(bool isFromResume = false)
     {
         if (Statics.UserInfo is null)
         {
@@ -241,7 +241,7 @@ public partial class App : Application
             if (notifications is not null && notifications.Any())
             {
                 Statics.NotificationsCount = notifications.Count;
-                if (Statics.NotificationsCount > 0 & isFormResume)
+                if (Statics.NotificationsCount > 0 & isFromResume)
                 {
                     if (Statics.GeneralPage is null)
                     {
