@@ -15,76 +15,56 @@ namespace ElroTor.Infrastructure
 
         public async Task<UserModel> GetClientInfoByEmail(string email)
         {
-            var result = await ApiRequest.Execute<UserModel>($"GetClientInfoByEmail?email={Uri.EscapeDataString(email)}", HttpMethod.Get);
-
-            return result;
+            return await ApiRequest.Execute<UserModel>($"GetClientInfoByEmail?email={Uri.EscapeDataString(email)}", HttpMethod.Get);
         }
 
         public async Task<List<UserModel>> GetClientsByGroupId(int groupId)
         {
-            var result = await ApiRequest.Execute<List<UserModel>>($"GetClientsByGroupId?groupId={groupId}", HttpMethod.Get);
-
-            return result;
+            return await ApiRequest.Execute<List<UserModel>>($"GetClientsByGroupId?groupId={groupId}", HttpMethod.Get);
         }
 
         public async Task<List<WaiversModel>> GetBlobDocumentsByClientId(int clientId)
         {
-            var result = await ApiRequest.Execute<List<WaiversModel>>($"GetBlobDocumentsByClientId?clientId={clientId}", HttpMethod.Get);
-
-            return result;
+            return await ApiRequest.Execute<List<WaiversModel>>($"GetBlobDocumentsByClientId?clientId={clientId}", HttpMethod.Get);
         }
 
         public async Task<string> CheckClientTokenNotificationByClientId(int clientId)
         {
-            var result = await ApiRequest.Execute<string>($"CheckClientTokenNotificationByClientId?clientId={clientId}", HttpMethod.Get);
-
-            return result;
+            return await ApiRequest.Execute<string>($"CheckClientTokenNotificationByClientId?clientId={clientId}", HttpMethod.Get);
         }
 
         public async Task<string> UpdateClientTokenAndOSByClientId(int clientId, string tokenNotification, string mobileOsType, string mobileAppVersion)
         {
-            var result = await ApiRequest.Execute<string>($"UpdateClientTokenAndOSByClientId?clientId={clientId}&tokenNotification={tokenNotification}&mobileOsType={mobileOsType}&mobileAppVersion={mobileAppVersion}", HttpMethod.Post);
-
-            return result;
+            return await ApiRequest.Execute<string>($"UpdateClientTokenAndOSByClientId?clientId={clientId}&tokenNotification={tokenNotification}&mobileOsType={mobileOsType}&mobileAppVersion={mobileAppVersion}", HttpMethod.Post);
         }
 
         public async Task<string> DownloadWaiver(string container, string fileName)
         {
-            var result = await ApiRequest.Execute<string>($"DownloadWaiver?container={container}&fileName={fileName}", HttpMethod.Get);
-
-            return result;
+            return await ApiRequest.Execute<string>($"DownloadWaiver?container={container}&fileName={fileName}", HttpMethod.Get);
         }
 
         public async Task<List<NotificationModel>> GetNotificationByClientId(int clientId, bool isSeen)
         {
             // The bool is interpolated with its default formatting, so the query carries
             // isSeen=True or isSeen=False.
-            var result = await ApiRequest.Execute<List<NotificationModel>>($"GetNotificationByClientId?clientId={clientId}&isSeen={isSeen}", HttpMethod.Get);
-
-            return result;
+            return await ApiRequest.Execute<List<NotificationModel>>($"GetNotificationByClientId?clientId={clientId}&isSeen={isSeen}", HttpMethod.Get);
         }
 
         public async Task<List<NotificationModel>> GetNotificationByDateAndClientId(DateTime dateBegin, DateTime dateEnd, int clientId)
         {
             // Both bounds pass through the same date helper, so they reach the endpoint in one
             // format rather than DateTime's culture-dependent default text.
-            var result = await ApiRequest.Execute<List<NotificationModel>>($"GetNotificationByDateAndClientId?dateBegin={Helpers.DateTimeToDateString.Get(dateBegin)}&dateEnd={Helpers.DateTimeToDateString.Get(dateEnd)}&clientId={clientId}", HttpMethod.Get);
-
-            return result;
+            return await ApiRequest.Execute<List<NotificationModel>>($"GetNotificationByDateAndClientId?dateBegin={Helpers.DateTimeToDateString.Get(dateBegin)}&dateEnd={Helpers.DateTimeToDateString.Get(dateEnd)}&clientId={clientId}", HttpMethod.Get);
         }
 
         public async Task<string> UpdateClientNotificationSeened(int clientId)
         {
-            var result = await ApiRequest.Execute<string>($"UpdateClientNotificationSeened?&clientId={clientId}", HttpMethod.Post);
-
-            return result;
+            return await ApiRequest.Execute<string>($"UpdateClientNotificationSeened?&clientId={clientId}", HttpMethod.Post);
         }
 
         public async Task<bool> GetClientBanBookingStatus(int clientId)
         {
-            var result = await ApiRequest.Execute<bool>($"GetClientBanBookingStatus?&clientId={clientId}", HttpMethod.Post);
-
-            return result;
+            return await ApiRequest.Execute<bool>($"GetClientBanBookingStatus?&clientId={clientId}", HttpMethod.Post);
         }
 
         public async Task<string> ForgotPassword(ForgotPasswordModel forgotPasswordModel)
@@ -101,9 +81,7 @@ namespace ElroTor.Infrastructure
             // receive null, so they must test for it.
             if (generalInfo != null)
             {
-                var resultForgotPassword = await ApiRequest.Execute(generalInfo.BaseUrl, baseUrl, HttpMethod.Post, encodedBody);
-
-                return resultForgotPassword;
+                return await ApiRequest.Execute(generalInfo.BaseUrl, baseUrl, HttpMethod.Post, encodedBody);
             }
 
             return null;
@@ -115,9 +93,7 @@ namespace ElroTor.Infrastructure
         /// </summary>
         public async Task<int> ForgetMe(int clientId, int cardId, string email, string forgetMeFirstName, string forgetMeLastName)
         {
-            var result = await ApiRequest.Execute<int>($"ForgetMe?clientId={clientId}&cardId={cardId}&email={Uri.EscapeDataString(email)}&forgetMeFirstName={Uri.EscapeDataString(forgetMeFirstName)}&forgetMeLastName={Uri.EscapeDataString(forgetMeLastName)}", HttpMethod.Post);
-
-            return result;
+            return await ApiRequest.Execute<int>($"ForgetMe?clientId={clientId}&cardId={cardId}&email={Uri.EscapeDataString(email)}&forgetMeFirstName={Uri.EscapeDataString(forgetMeFirstName)}&forgetMeLastName={Uri.EscapeDataString(forgetMeLastName)}", HttpMethod.Post);
         }
 
         //CONTRACT PAYMENT
@@ -133,9 +109,7 @@ namespace ElroTor.Infrastructure
             // iterating the result must check for null first.
             if (generalInfo != null)
             {
-                var resultPlans = await ApiRequest.ExecuteWithType<List<PaymentMethodModel>>(generalInfo.BaseUrl, baseUrl, HttpMethod.Post, encodedBody);
-
-                return resultPlans;
+                return await ApiRequest.ExecuteWithType<List<PaymentMethodModel>>(generalInfo.BaseUrl, baseUrl, HttpMethod.Post, encodedBody);
             }
 
             return null;
@@ -147,23 +121,17 @@ namespace ElroTor.Infrastructure
             // the neighbouring calls.
             var encodedBody = Newtonsoft.Json.JsonConvert.SerializeObject(createFreezeRequestModel);
 
-            var result = await ApiRequest.Execute<bool>($"AddFreezeRequest", HttpMethod.Post, true, encodedBody, false);
-
-            return result;
+            return await ApiRequest.Execute<bool>($"AddFreezeRequest", HttpMethod.Post, true, encodedBody, false);
         }
 
         public async Task<List<FreezRequestModel>> GetFreezeRequestByClientId(int clientId)
         {
-            var result = await ApiRequest.Execute<List<FreezRequestModel>>($"GetFreezeRequestByClientId?&clientId={clientId}", HttpMethod.Get);
-
-            return result;
+            return await ApiRequest.Execute<List<FreezRequestModel>>($"GetFreezeRequestByClientId?&clientId={clientId}", HttpMethod.Get);
         }
 
         public async Task<List<FreezRequestModel>> GetUnapprovedFreezeRequestsByClientId(int clientId)
         {
-            var result = await ApiRequest.Execute<List<FreezRequestModel>>($"GetUnapprovedFreezeRequestsByClientId?&clientId={clientId}", HttpMethod.Get);
-
-            return result;
+            return await ApiRequest.Execute<List<FreezRequestModel>>($"GetUnapprovedFreezeRequestsByClientId?&clientId={clientId}", HttpMethod.Get);
         }
     }
 }
