@@ -58,8 +58,7 @@ namespace ElroTor.Models
                 var api = ServiceProvider.GetService<Api>();
                 if(await App.CheckInternet())
                 {
-                    var isHasMembershipForSale = await api.Gym.HasMembershipForSale(GymId);
-                    IsHasMembershipForSale = isHasMembershipForSale;
+                    IsHasMembershipForSale = await api.Gym.HasMembershipForSale(GymId);
                     return (bool)IsHasMembershipForSale;
                 }
             }
