@@ -122,8 +122,7 @@ namespace ElroTor.Models
             {
                 letters += "- -";
             }
-            ImageSource img = cTI.GetImage(letters);
-            ProfilPicture = img;
+            ProfilPicture = cTI.GetImage(letters);
         }
 
         [ObservableProperty]
