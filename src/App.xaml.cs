@@ -153,8 +153,7 @@ public partial class App : Application
             {
                 var appShel = new AppShell();
                 Statics.LoginModel = loginModel;
-                var email = loginModel.UserName;
-                Statics.UserInfo = await _api.Account.GetClientInfoByEmail(email);
+                Statics.UserInfo = await _api.Account.GetClientInfoByEmail(loginModel.UserName);
                 Statics.GymInfo = await _api.Gym.GetGymInfo();
                 if (Statics.UserInfo is not null && Statics.GymInfo is not null)
                 {
