@@ -73,7 +73,7 @@ namespace ElroTor.Infrastructure
             // address built from the general info's BaseUrl.
             var encodedBody = Newtonsoft.Json.JsonConvert.SerializeObject(forgotPasswordModel);
 
-            var baseUrl = $"account/forgotpassword";
+            var url = $"account/forgotpassword";
 
             var generalInfo = await Statics.GetGeneralInfo();
 
@@ -81,7 +81,7 @@ namespace ElroTor.Infrastructure
             // receive null, so they must test for it.
             if (generalInfo != null)
             {
-                return await ApiRequest.Execute(generalInfo.BaseUrl, baseUrl, HttpMethod.Post, encodedBody);
+                return await ApiRequest.Execute(generalInfo.BaseUrl, url, HttpMethod.Post, encodedBody);
             }
 
             return null;
@@ -101,7 +101,7 @@ namespace ElroTor.Infrastructure
         {
             var encodedBody = Newtonsoft.Json.JsonConvert.SerializeObject(getPaymentsModel);
 
-            var baseUrl = $"membership/getpaymentmethods";
+            var url = $"membership/getpaymentmethods";
 
             var generalInfo = await Statics.GetGeneralInfo();
 
@@ -109,7 +109,7 @@ namespace ElroTor.Infrastructure
             // iterating the result must check for null first.
             if (generalInfo != null)
             {
-                return await ApiRequest.ExecuteWithType<List<PaymentMethodModel>>(generalInfo.BaseUrl, baseUrl, HttpMethod.Post, encodedBody);
+                return await ApiRequest.ExecuteWithType<List<PaymentMethodModel>>(generalInfo.BaseUrl, url, HttpMethod.Post, encodedBody);
             }
 
             return null;
