@@ -179,7 +179,7 @@ public partial class NotificationModel : ObservableObject
             TimeSpan timeSpan = UtcToLocalTime.GetLocal(DateTime.UtcNow) - UtcToLocalTime.GetLocal(value.Value);
             // Subtracts the local midnights, not the exact times, so 23:50 yesterday against 00:10
             // today counts as one calendar day even though only 20 minutes apart.
-            TimeSpan timeSpan1 = (new DateTime(UtcToLocalTime.GetLocal(DateTime.UtcNow).Year, UtcToLocalTime.GetLocal(DateTime.UtcNow).Month, UtcToLocalTime.GetLocal(DateTime.UtcNow).Day)) - (new DateTime(UtcToLocalTime.GetLocal(value.Value).Year, UtcToLocalTime.GetLocal(value.Value).Month, UtcToLocalTime.GetLocal(value.Value).Day));
+            TimeSpan daySpan = (new DateTime(UtcToLocalTime.GetLocal(DateTime.UtcNow).Year, UtcToLocalTime.GetLocal(DateTime.UtcNow).Month, UtcToLocalTime.GetLocal(DateTime.UtcNow).Day)) - (new DateTime(UtcToLocalTime.GetLocal(value.Value).Year, UtcToLocalTime.GetLocal(value.Value).Month, UtcToLocalTime.GetLocal(value.Value).Day));
             // Buckets are tested in order, so the first branch catches every gap under a minute
             // and the seconds branch below it is never reached. Gaps of 1 to 59 minutes show
             // minutes, 1 to 4 hours show hours, and anything older falls to the calendar-day
@@ -200,17 +200,17 @@ public partial class NotificationModel : ObservableObject
             {
                 TextDate = $"{LocalizationHelper.GetText("Before")} {timeSpan.Hours} {LocalizationHelper.GetText("H")}";
             }
-            else if (timeSpan1.Days == 0)
+            else if (daySpan.Days == 0)
             {
                 TextDate = LocalizationHelper.GetText("Today")?? "";
             }
-            else if (timeSpan1.Days == 1)
+            else if (daySpan.Days == 1)
             {
                 TextDate = LocalizationHelper.GetText("Yesterday");
             }
-            else if (timeSpan1.Days < 7)
+            else if (daySpan.Days < 7)
             {
-                TextDate = $"{LocalizationHelper.GetText("Before")} {timeSpan1.Days.ToString("0")} {LocalizationHelper.GetText("days")}";
+                TextDate = $"{LocalizationHelper.GetText("Before")} {daySpan.Days.ToString("0")} {LocalizationHelper.GetText("days")}";
             }
             else
             {
