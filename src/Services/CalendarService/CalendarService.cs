@@ -51,7 +51,7 @@ namespace ElroTor.Services.CalendarService
             {
                 // Rebuilds the list of writable calendars, which the saved default is checked
                 // against below.
-                GetCalendarsAsync();
+                LoadCalendars();
                 int calendarId = -99;
 
                 var savedId = Preferences.Get("DefaultCalendar", -1);
@@ -230,7 +230,7 @@ namespace ElroTor.Services.CalendarService
         /// level in CalendarContract and the lowest that allows adding events. Rows whose level is
         /// not numeric are skipped.
         /// </summary>
-        void GetCalendarsAsync()
+        void LoadCalendars()
         {
             _calednars = new ObservableCollection<SelectCalendarModel>();
             var calendarUri = Android.Provider.CalendarContract.Calendars.ContentUri;
