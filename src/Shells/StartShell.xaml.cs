@@ -17,7 +17,7 @@ public partial class StartShell : ContentPage
 
     #region Methods
 
-    private async void CheckAnimationEnable()
+    private async void AnimateLogo()
     {
         // Rise and scale run together; the logo starts at Scale 1.3 from XAML and shrinks to 1 in
         // 250 ms while rising 100 units in 500 ms.
@@ -39,7 +39,7 @@ public partial class StartShell : ContentPage
 
     private void pStart_Appearing(object sender, EventArgs e)
     {
-       CheckAnimationEnable();
+       AnimateLogo();
 
        // Same rule as the main shell: anything but Light uses the dark bar colour.
        if (Application.Current.UserAppTheme == AppTheme.Light)
