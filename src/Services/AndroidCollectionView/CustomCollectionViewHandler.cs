@@ -94,15 +94,15 @@ public class CustomScrollView : ScrollViewHandler
 {
     protected override MauiScrollView CreatePlatformView()
     {
-        var recyclerView = base.CreatePlatformView();
+        var scrollView = base.CreatePlatformView();
 
-        recyclerView.Touch += RecyclerView_Touch;
+        scrollView.Touch += ScrollView_Touch;
 
-        recyclerView.OverScrollMode = OverScrollMode.Never;
-        return recyclerView;
+        scrollView.OverScrollMode = OverScrollMode.Never;
+        return scrollView;
     }
 
-    private void RecyclerView_Touch(object sender, Android.Views.View.TouchEventArgs e)
+    private void ScrollView_Touch(object sender, Android.Views.View.TouchEventArgs e)
     {
         // As in the collection view handler, the touch is observed and not consumed, so the scroll
         // view still scrolls.
