@@ -153,8 +153,7 @@ public partial class App : Application
             {
                 var appShel = new AppShell();
                 Statics.LoginModel = loginModel;
-                var email = loginModel.UserName;
-                Statics.UserInfo = await _api.Account.GetClientInfoByEmail(email);
+                Statics.UserInfo = await _api.Account.GetClientInfoByEmail(loginModel.UserName);
                 Statics.GymInfo = await _api.Gym.GetGymInfo();
                 if (Statics.UserInfo is not null && Statics.GymInfo is not null)
                 {
@@ -227,7 +226,7 @@ public partial class App : Application
         }
     }
 
-    private static async Task GetNoty(bool isFormResume = false)
+    private static async Task GetNoty(bool isFromResume = false)
     {
         if (Statics.UserInfo is null)
         {
@@ -241,7 +240,7 @@ public partial class App : Application
             if (notifications is not null && notifications.Any())
             {
                 Statics.NotificationsCount = notifications.Count;
-                if (Statics.NotificationsCount > 0 & isFormResume)
+                if (Statics.NotificationsCount > 0 & isFromResume)
                 {
                     if (Statics.GeneralPage is null)
                     {
