@@ -54,7 +54,7 @@ public partial class HomeViewModel : ObservableObject
     bool noInternet;
 
     [ObservableProperty]
-    int visitsMount;
+    int visitsMonth;
 
     [ObservableProperty]
     int visitsYear;
@@ -273,16 +273,16 @@ public partial class HomeViewModel : ObservableObject
         if (visits != null)
         {
             // The monthly figure is animated only when the server has a row for the current month.
-            // Otherwise VisitsMount keeps its previous value.
+            // Otherwise VisitsMonth keeps its previous value.
             VisitCountModel visitCountModel = visits.FirstOrDefault(x => x.MonthNumber == DateTime.UtcNow.Month);
             int visitsYears = visits.Sum(x => x.VisitsCount);
             
             if (visitCountModel != null)
             {
-                ElroTor.Services.Animations.CustomAnimation(Shell.Current, "visitsMount", 
+                ElroTor.Services.Animations.CustomAnimation(Shell.Current, "visitsMonth", 
                     (x) =>
                     {
-                        VisitsMount = (int)x;
+                        VisitsMonth = (int)x;
                     }, 0, visitCountModel.VisitsCount, 1000);
             }
 
