@@ -425,7 +425,7 @@ public partial class AddMembershipRequestViewModel : ObservableObject
     }
 
     [RelayCommand]
-    private async Task IncreaseMount()
+    private async Task IncreaseMonth()
     {
         // Equality is the only bound check, so Duration depends on CalMaxDuration clamping it down
         // beforehand.
@@ -439,7 +439,7 @@ public partial class AddMembershipRequestViewModel : ObservableObject
     }
 
     [RelayCommand]
-    private async Task DecreaseMount()
+    private async Task DecreaseMonth()
     {
         if (Duration == 1)
         {
