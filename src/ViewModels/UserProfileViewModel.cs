@@ -328,7 +328,7 @@ namespace ElroTor.ViewModels
         }
 
         [RelayCommand]
-        async Task BrakeIt()
+        async Task BreakIt()
         {
             await Statics.CurrentPage.Navigation.PushAsync(new ShowApiErrorView(true));
         }
