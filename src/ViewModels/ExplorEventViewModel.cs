@@ -711,11 +711,11 @@ namespace ElroTor.ViewModels
                     {
                         _process.EditProcess(0, LocalizationHelper.GetText("TheReservationCancelledSuccsseTitle"), LocalizationHelper.GetText("TheReservationCancelledSuccsseText"), false, "\uE86C", Colors.Green, true);
                         // Removal is offered only when a matching device event was found. Process
-                        // slot 1 is created here for RemoveFormCalendar.
+                        // slot 1 is created here for RemoveFromCalendar.
                         if (_calendarEventId != "none")
                         {
                             _process.AddProcess(LocalizationHelper.GetText("RemovePhoneCalendarTitle"), LocalizationHelper.GetText("RemovePhoneCalendarText"),
-                                false, "\uEBCC", Services.Resources.Get<Color>("Black"), true, new AsyncRelayCommand(RemoveFormCalendar), true, LocalizationHelper.GetText("Remove"));
+                                false, "\uEBCC", Services.Resources.Get<Color>("Black"), true, new AsyncRelayCommand(RemoveFromCalendar), true, LocalizationHelper.GetText("Remove"));
                         }
 
                     }
@@ -736,7 +736,7 @@ namespace ElroTor.ViewModels
         /// <summary>
         /// Deletes by the id found by the last CheckEventExisistInDevice.
         /// </summary>
-        async Task RemoveFormCalendar()
+        async Task RemoveFromCalendar()
         {
             _process.EditProcess(1, LocalizationHelper.GetText("RemovingYourCalendar"), "", true);
             bool deleteStatus = await _calendarService.DeleteEvent(_calendarEventId);
