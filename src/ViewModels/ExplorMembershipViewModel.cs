@@ -167,11 +167,11 @@ public partial class ExplorMembershipViewModel : ObservableObject
             // button state.
             ShowAddRequestButton = true;
             // Deferred query, enumerated again by Any and each Count call.
-            var countByService = requests.Where(x => x.ServiceId == ExporedMembership.ServiceID);
-            var pendingRequests = countByService.Where(x => x.Pending);
+            var serviceRequests = requests.Where(x => x.ServiceId == ExporedMembership.ServiceID);
+            var pendingRequests = serviceRequests.Where(x => x.Pending);
             ShowPendingRequests = pendingRequests.Any();
             RequestsPendnigCount = pendingRequests.Count();
-            var totalRequests = countByService.Count();
+            var totalRequests = serviceRequests.Count();
             if (totalRequests == 1)
                 RequestsAllCount = totalRequests.ToString() + " " + LocalizationHelper.GetText("RequestL");
             else
