@@ -189,9 +189,9 @@ namespace ElroTor.ViewModels
 					{
 						if (i > 0)
 						{
-							VisitProductsModel room = temp[i - 1];
-							if (room != null)
-								room.IsLast = true;
+							VisitProductsModel lastOfDay = temp[i - 1];
+							if (lastOfDay != null)
+								lastOfDay.IsLast = true;
 						}
 
 						temp[i].IsDate = true;
@@ -202,9 +202,9 @@ namespace ElroTor.ViewModels
 				// The final item closes the last day group, which the loop cannot mark.
 				if (temp.Count > 0)
 				{
-					VisitProductsModel room = temp[^1];
-					if (room != null)
-						room.IsLast = true;
+					VisitProductsModel lastOfDay = temp[^1];
+					if (lastOfDay != null)
+						lastOfDay.IsLast = true;
 				}
 
 				VisitProducts = temp.ToObservableCollection();
