@@ -123,10 +123,10 @@ namespace ElroTor.ViewModels
             {
                 // The group list includes the signed-in client, so that entry is removed and only
                 // the other linked accounts are shown.
-                var notMe = clients.FirstOrDefault(x => x.ClientID == Statics.UserInfo.ClientID);
-                if (notMe != null)
+                var me = clients.FirstOrDefault(x => x.ClientID == Statics.UserInfo.ClientID);
+                if (me != null)
                 {
-                    clients.Remove(notMe);
+                    clients.Remove(me);
                 }
                 // A null result sets NoInternet and keeps the previous list, so stale linked
                 // accounts can remain on screen.
