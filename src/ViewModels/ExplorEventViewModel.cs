@@ -573,7 +573,7 @@ namespace ElroTor.ViewModels
             {
 
                 EquipmentFilters = new ObservableCollection<FilterModel>();
-                Equipment.ToList().ForEach(x => EquipmentFilters.Add(new FilterModel(x.ProductID, x.ProductName, (double)x.ItemsLeft, x.PriceBuy, x.ProductName, false)));
+                Equipment.ToList().ForEach(x => EquipmentFilters.Add(new FilterModel(x.ProductID, x.ProductName, x.ItemsLeft, x.PriceBuy, x.ProductName, false)));
                 // "Own equipment" sits at index 0 with id -1 and is selected by default, so
                 // renting is opt-in.
                 EquipmentFilters.Insert(0, new FilterModel(-1, LocalizationHelper.GetText("OwnEquipment"), 0, 0, LocalizationHelper.GetText("OwnEquipment"), true));
