@@ -148,7 +148,7 @@ namespace ElroTor.ViewModels
         {
             // Clears the old mark before the new gym is marked, keeping one gym selected.
             Gyms.ToList().ForEach(x => x.IsSelected = false);
-            GymScheduleViewModel gymcontex = (GymScheduleViewModel)_gymSheduleView._gymScheduleViewModel;
+            GymScheduleViewModel gymcontex = _gymSheduleView._gymScheduleViewModel;
             // Saved before the side menu closes so the choice outlives an app restart even if
             // hiding is interrupted.
             Preferences.Set("SelectedGymId", divisionModel.GymId);
