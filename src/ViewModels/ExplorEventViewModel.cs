@@ -148,8 +148,7 @@ namespace ElroTor.ViewModels
         async Task Loaded(object goBack)
         {
             IsRefreshing = true;
-            bool internet = await App.CheckInternet(true);
-            if (internet)
+            if (await App.CheckInternet(true))
             {
 
                 // This return skips the rest of the method, so _loaded stays false; the spinner
@@ -235,8 +234,7 @@ namespace ElroTor.ViewModels
         async Task JoinEvent()
         {
 
-            bool internet = await App.CheckInternet(true);
-            if (internet)
+            if (await App.CheckInternet(true))
             {
                 // The waiver check runs before the join panel opens. When a waiver is needed, the
                 // user is sent to sign it and the join flow ends. After signing, they must tap
@@ -287,8 +285,7 @@ namespace ElroTor.ViewModels
                 return;
             }
 
-            bool internet = await App.CheckInternet(true);
-            if (internet)
+            if (await App.CheckInternet(true))
             {
                 try
                 {
@@ -478,8 +475,7 @@ namespace ElroTor.ViewModels
         [RelayCommand]
         async Task JoinWaitingList()
         {
-            bool internet = await App.CheckInternet(true);
-            if (!internet)
+            if (!await App.CheckInternet(true))
             {
                 return;
             }
@@ -617,8 +613,7 @@ namespace ElroTor.ViewModels
 
                 new CustumFilterModel(LocalizationHelper.GetText("OnTheSpot"), "\uEF63", false)
             };
-            var membership = await _api.Schedule.HasValidMembership(SelectedUser.CardID, Reservation.Id, Reservation.GymId);
-            if (membership)
+            if (await _api.Schedule.HasValidMembership(SelectedUser.CardID, Reservation.Id, Reservation.GymId))
             {
                 PaymentMethod.Add(new CustumFilterModel(LocalizationHelper.GetText("WithMembership"), "\uEA67", false));
             }
@@ -691,8 +686,7 @@ namespace ElroTor.ViewModels
         [RelayCommand]
         async Task CancelEvent()
         {
-            bool internet = await App.CheckInternet(true);
-            if (internet)
+            if (await App.CheckInternet(true))
             {
                 var result = await Show(LocalizationHelper.GetText("CancellationReservationTitle"), LocalizationHelper.GetText("CancellationReservationText"), Type.Question, LocalizationHelper.GetText("CancelBook"));
                 if (!result)
