@@ -492,8 +492,7 @@ public partial class AddMembershipRequestViewModel : ObservableObject
                 SelectedDate = UtcToLocalTime.GetUtc(select.DateStart.Value);
                 // Here Duration holds whole days between the picked start and end, not months. For
                 // a 1 to 15 range it is 14.
-                var duration = select.DateEnd.Value - select.DateStart.Value;
-                Duration = duration.Days;
+                Duration = (select.DateEnd.Value - select.DateStart.Value).Days;
                 TextDate = select.DateStart.Value.ToShortDateString() + " - " + select.DateEnd.Value.ToShortDateString();
             }
         }
