@@ -80,8 +80,7 @@ namespace ElroTor.ViewModels
                     SetText(0);
                 else
                 {
-                    var count = future.Count; 
-                    SetText(count);
+                    SetText(future.Count);
                 }
             } 
             // A null goBack marks a first load (from Loaded), so a failed first load leaves the
