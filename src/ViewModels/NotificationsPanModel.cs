@@ -44,8 +44,7 @@ namespace ElroTor.ViewModels
 
         async void GetNotiffication()
         {
-            var isConnected = await App.CheckInternet(true);
-            if (isConnected)
+            if (await App.CheckInternet(true))
             {
                 IsBusy = true;
                 List<NotificationModel> tempNotification = new List<NotificationModel>();
@@ -133,8 +132,7 @@ namespace ElroTor.ViewModels
 
         bool AreNotificationsEnabled()
         {
-            var notify = NotificationManagerCompat.From(Platform.CurrentActivity);
-            return notify.AreNotificationsEnabled();
+            return NotificationManagerCompat.From(Platform.CurrentActivity).AreNotificationsEnabled();
         }
 
         [RelayCommand]
@@ -154,8 +152,7 @@ namespace ElroTor.ViewModels
         [RelayCommand]
         async Task WrtieOldNotifications()
         {
-            var isConnected = await App.CheckInternet(true);
-            if (isConnected)
+            if (await App.CheckInternet(true))
             {
                 await _api.Account.UpdateClientNotificationSeened(Statics.UserInfo.ClientID);
             }
