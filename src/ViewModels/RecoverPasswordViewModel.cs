@@ -53,8 +53,7 @@ namespace ElroTor.ViewModels
                 var genIfo = await Statics.GetGeneralInfo();
                 if (genIfo != null)
                 {
-                    var isConnected = await App.CheckInternet(true);
-                    if (isConnected)
+                    if (await App.CheckInternet(true))
                     {
                         var result = await _api.Account.ForgotPassword(new ForgotPasswordModel(Email, genIfo.GymId, genIfo.Namespace));
                         // A null result falls through to the no-internet message below.
