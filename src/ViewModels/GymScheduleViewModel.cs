@@ -745,7 +745,7 @@ public partial class GymScheduleViewModel : ObservableObject
         // Debounces search: each keystroke restarts the 500 ms timer, so the lists are filtered
         // only once typing pauses.
         _SearchTimer.Interval = 500;
-        _SearchTimer.Elapsed += Timer_Elapsed; ;
+        _SearchTimer.Elapsed += Timer_Elapsed;
     }
 
     /// <summary>
