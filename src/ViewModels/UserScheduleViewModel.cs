@@ -182,14 +182,14 @@ namespace ElroTor.ViewModels
         async Task ShowUsersList()
         {
             ShowUsers = true;
-            await Task.Delay(00);
+            await Task.Delay(0);
         }
 
         [RelayCommand]
         async Task HideUsersList()
         {
             ShowUsers = false;
-            await Task.Delay(00);
+            await Task.Delay(0);
         }
 
         [RelayCommand]
