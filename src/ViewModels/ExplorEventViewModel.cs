@@ -148,8 +148,7 @@ namespace ElroTor.ViewModels
         async Task Loaded(object goBack)
         {
             IsRefreshing = true;
-            bool internet = await App.CheckInternet(true);
-            if (internet)
+            if (await App.CheckInternet(true))
             {
 
                 // This return skips the rest of the method, so _loaded stays false; the spinner
@@ -235,8 +234,7 @@ namespace ElroTor.ViewModels
         async Task JoinEvent()
         {
 
-            bool internet = await App.CheckInternet(true);
-            if (internet)
+            if (await App.CheckInternet(true))
             {
                 // The waiver check runs before the join panel opens. When a waiver is needed, the
                 // user is sent to sign it and the join flow ends. After signing, they must tap
@@ -287,8 +285,7 @@ namespace ElroTor.ViewModels
                 return;
             }
 
-            bool internet = await App.CheckInternet(true);
-            if (internet)
+            if (await App.CheckInternet(true))
             {
                 try
                 {
@@ -478,8 +475,7 @@ namespace ElroTor.ViewModels
         [RelayCommand]
         async Task JoinWaitingList()
         {
-            bool internet = await App.CheckInternet(true);
-            if (!internet)
+            if (!await App.CheckInternet(true))
             {
                 return;
             }
@@ -573,7 +569,7 @@ namespace ElroTor.ViewModels
             {
 
                 EquipmentFilters = new ObservableCollection<FilterModel>();
-                Equipment.ToList().ForEach(x => EquipmentFilters.Add(new FilterModel(x.ProductID, x.ProductName, (double)x.ItemsLeft, x.PriceBuy, x.ProductName, false)));
+                Equipment.ToList().ForEach(x => EquipmentFilters.Add(new FilterModel(x.ProductID, x.ProductName, x.ItemsLeft, x.PriceBuy, x.ProductName, false)));
                 // "Own equipment" sits at index 0 with id -1 and is selected by default, so
                 // renting is opt-in.
                 EquipmentFilters.Insert(0, new FilterModel(-1, LocalizationHelper.GetText("OwnEquipment"), 0, 0, LocalizationHelper.GetText("OwnEquipment"), true));
@@ -617,8 +613,7 @@ namespace ElroTor.ViewModels
 
                 new CustumFilterModel(LocalizationHelper.GetText("OnTheSpot"), "\uEF63", false)
             };
-            var membership = await _api.Schedule.HasValidMembership(SelectedUser.CardID, Reservation.Id, Reservation.GymId);
-            if (membership)
+            if (await _api.Schedule.HasValidMembership(SelectedUser.CardID, Reservation.Id, Reservation.GymId))
             {
                 PaymentMethod.Add(new CustumFilterModel(LocalizationHelper.GetText("WithMembership"), "\uEA67", false));
             }
@@ -691,8 +686,7 @@ namespace ElroTor.ViewModels
         [RelayCommand]
         async Task CancelEvent()
         {
-            bool internet = await App.CheckInternet(true);
-            if (internet)
+            if (await App.CheckInternet(true))
             {
                 var result = await Show(LocalizationHelper.GetText("CancellationReservationTitle"), LocalizationHelper.GetText("CancellationReservationText"), Type.Question, LocalizationHelper.GetText("CancelBook"));
                 if (!result)
@@ -711,11 +705,11 @@ namespace ElroTor.ViewModels
                     {
                         _process.EditProcess(0, LocalizationHelper.GetText("TheReservationCancelledSuccsseTitle"), LocalizationHelper.GetText("TheReservationCancelledSuccsseText"), false, "\uE86C", Colors.Green, true);
                         // Removal is offered only when a matching device event was found. Process
-                        // slot 1 is created here for RemoveFormCalendar.
+                        // slot 1 is created here for RemoveFromCalendar.
                         if (_calendarEventId != "none")
                         {
                             _process.AddProcess(LocalizationHelper.GetText("RemovePhoneCalendarTitle"), LocalizationHelper.GetText("RemovePhoneCalendarText"),
-                                false, "\uEBCC", Services.Resources.Get<Color>("Black"), true, new AsyncRelayCommand(RemoveFormCalendar), true, LocalizationHelper.GetText("Remove"));
+                                false, "\uEBCC", Services.Resources.Get<Color>("Black"), true, new AsyncRelayCommand(RemoveFromCalendar), true, LocalizationHelper.GetText("Remove"));
                         }
 
                     }
@@ -736,7 +730,7 @@ namespace ElroTor.ViewModels
         /// <summary>
         /// Deletes by the id found by the last CheckEventExisistInDevice.
         /// </summary>
-        async Task RemoveFormCalendar()
+        async Task RemoveFromCalendar()
         {
             _process.EditProcess(1, LocalizationHelper.GetText("RemovingYourCalendar"), "", true);
             bool deleteStatus = await _calendarService.DeleteEvent(_calendarEventId);
