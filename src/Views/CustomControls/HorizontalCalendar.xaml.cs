@@ -12,8 +12,8 @@ public partial class HorizontalCalendar : ContentView
     public HorizontalCalendar()
     {
         InitializeComponent();
-        bNextMount.Action = new AsyncRelayCommand(NextMonth);
-        bPrevMount.Action = new AsyncRelayCommand(PrevMonth);
+        bNextMonth.Action = new AsyncRelayCommand(NextMonth);
+        bPrevMonth.Action = new AsyncRelayCommand(PrevMonth);
     }
 
     private ObservableCollection<DayModel> dayModels;
@@ -216,21 +216,21 @@ public partial class HorizontalCalendar : ContentView
         // January on the next.
         var _monthPrev = month - 1 == 0 ? 12 : month - 1;
         var _monthNext = month + 1 == 13 ? 1 : month + 1;
-        bPrevMount.Text = info.GetMonthName(_monthPrev);
-        bNextMount.Text = info.GetMonthName(_monthNext);
+        bPrevMonth.Text = info.GetMonthName(_monthPrev);
+        bNextMonth.Text = info.GetMonthName(_monthNext);
         lYear.Text = year.ToString();
         // Slides the old month name out, swaps the text while it is hidden, then slides the new
         // one in from the opposite side given by _invert.
         await Animations.RunTogether(
-            Animations.TranslateTo(lMount, 50, 0, _invert, 250),
-            Animations.FadeTo(lMount, 0, 250),
-            Animations.ScaleTo(lMount, 0, 250));
-        lMount.Text = info.GetMonthName(month);
-        lMount.TranslationX = _invert ? 50 : -50;
+            Animations.TranslateTo(lMonth, 50, 0, _invert, 250),
+            Animations.FadeTo(lMonth, 0, 250),
+            Animations.ScaleTo(lMonth, 0, 250));
+        lMonth.Text = info.GetMonthName(month);
+        lMonth.TranslationX = _invert ? 50 : -50;
         await Animations.RunTogether(
-          Animations.TranslateTo(lMount, 0, 0, _invert, 250),
-          Animations.FadeTo(lMount, 1, 250),
-          Animations.ScaleTo(lMount, 1, 250));
+          Animations.TranslateTo(lMonth, 0, 0, _invert, 250),
+          Animations.FadeTo(lMonth, 1, 250),
+          Animations.ScaleTo(lMonth, 1, 250));
     }
 
     private void Border_Loaded(object sender, EventArgs e)

@@ -25,8 +25,8 @@ public partial class SelectPeriod {
     [global::System.Diagnostics.CodeAnalysis.MemberNotNullAttribute("larrowM")]
     [global::System.Diagnostics.CodeAnalysis.MemberNotNullAttribute("cYear")]
     [global::System.Diagnostics.CodeAnalysis.MemberNotNullAttribute("larrowY")]
-    [global::System.Diagnostics.CodeAnalysis.MemberNotNullAttribute("bPrevMount")]
-    [global::System.Diagnostics.CodeAnalysis.MemberNotNullAttribute("bNextMount")]
+    [global::System.Diagnostics.CodeAnalysis.MemberNotNullAttribute("bPrevMonth")]
+    [global::System.Diagnostics.CodeAnalysis.MemberNotNullAttribute("bNextMonth")]
     [global::System.Diagnostics.CodeAnalysis.MemberNotNullAttribute("bMonths")]
     [global::System.Diagnostics.CodeAnalysis.MemberNotNullAttribute("cvMonths")]
     [global::System.Diagnostics.CodeAnalysis.MemberNotNullAttribute("bYears")]
@@ -317,7 +317,7 @@ public partial class SelectPeriod {
         };
         Grid.SetRow(navigationRow, 2);
 
-        bPrevMount = new CustomButton {
+        bPrevMonth = new CustomButton {
             HorizontalOptions = LayoutOptions.Start,
             IconSize = 20,
             ButtonPading = new Thickness(10),
@@ -325,11 +325,11 @@ public partial class SelectPeriod {
             ShowText = false,
             TextTransform = TextTransform.Uppercase
         };
-        bPrevMount.SetValue(CustomButton.IconProperty, "\uF053");
-        bPrevMount.SetDynamicResource(CustomButton.IconColorProperty, "Gray500");
-        navigationRow.Children.Add(bPrevMount);
+        bPrevMonth.SetValue(CustomButton.IconProperty, "\uF053");
+        bPrevMonth.SetDynamicResource(CustomButton.IconColorProperty, "Gray500");
+        navigationRow.Children.Add(bPrevMonth);
 
-        bNextMount = new CustomButton {
+        bNextMonth = new CustomButton {
             HorizontalOptions = LayoutOptions.End,
             IconSize = 20,
             ButtonPading = new Thickness(10),
@@ -338,9 +338,9 @@ public partial class SelectPeriod {
             RightIcon = true,
             TextTransform = TextTransform.Uppercase
         };
-        bNextMount.SetValue(CustomButton.IconProperty, "\uF054");
-        bNextMount.SetDynamicResource(CustomButton.IconColorProperty, "Gray500");
-        navigationRow.Children.Add(bNextMount);
+        bNextMonth.SetValue(CustomButton.IconProperty, "\uF054");
+        bNextMonth.SetDynamicResource(CustomButton.IconColorProperty, "Gray500");
+        navigationRow.Children.Add(bNextMonth);
         mainGrid.Children.Add(navigationRow);
 
         cvMonths = new CollectionView {

@@ -11,7 +11,7 @@ public partial class SelectPeriod : ContentPage
 {
 	Grid fade, mainGrid;
 	Image shadow;
-	CustomButton bClose, bPrevMount, bNextMount, bDone;
+	CustomButton bClose, bPrevMonth, bNextMonth, bDone;
 	Label lDateStart, lDateEnd, cMonth, larrowM, cYear, larrowY, lM, lTu, lWe, lTh, lFr, lSa, lSu;
 	Border bMonths, bYears;
 	CollectionView cvMonths, cvYears, gCalendar;
@@ -44,8 +44,8 @@ public partial class SelectPeriod : ContentPage
 		for (int i = 0; i < 7; i++) labels[i].Text = names[(i + first) % 7];
 		bClose.Action = new AsyncRelayCommand(() => { _dateEnd = null; return Navigation.PopModalAsync(); });
 		bDone.Action = new AsyncRelayCommand(() => Navigation.PopModalAsync());
-		bPrevMount.Action = new AsyncRelayCommand(() => ChangeMonth(-1));
-		bNextMount.Action = new AsyncRelayCommand(() => ChangeMonth(1));
+		bPrevMonth.Action = new AsyncRelayCommand(() => ChangeMonth(-1));
+		bNextMonth.Action = new AsyncRelayCommand(() => ChangeMonth(1));
 	}
 
 	void SetMonth(DateTime date)
