@@ -30,7 +30,7 @@ public partial class MonthYearSelector : ContentView
             {
                 control.SelectedMonth = newDateTime.Month;
                 control.SelectedYear = newDateTime.Year;
-                control.SetMounts();
+                control.SetMonths();
                 await control.SelectDate();
                 // The year label animation runs only on a year change; its direction comes from
                 // _invert, set by the arrow handlers.
@@ -107,7 +107,7 @@ public partial class MonthYearSelector : ContentView
         // Setting SelectedDay runs the property-changed handler, which updates SelectedYear and
         // the label before the month labels are refreshed.
         SelectedDay = SelectedDay.AddYears(1);
-        SetMounts();
+        SetMonths();
         await Task.Delay(0);
     }
 
@@ -115,11 +115,11 @@ public partial class MonthYearSelector : ContentView
     {
         _invert = false;
         SelectedDay = SelectedDay.AddYears(-1);
-        SetMounts();
+        SetMonths();
         await Task.Delay(0);
     }
 
-    private void SetMounts()
+    private void SetMonths()
     {
         _months.ToList().ForEach(x => x.SetLable(x.Month, SelectedDay.Year));
     }
