@@ -160,8 +160,7 @@ public partial class MonthYearSelector : ContentView
             await MainThread.InvokeOnMainThreadAsync(() =>
             {
                 cvMonth.ScrollTo(SelectedDay.Month - 1, -1, ScrollToPosition.MakeVisible, true);
-                var mounth = _months[SelectedDay.Month - 1];
-                cvMonth.SelectedItem = mounth;
+                cvMonth.SelectedItem = _months[SelectedDay.Month - 1];
             });
         });
     }
