@@ -198,8 +198,7 @@ public partial class HorizontalCalendar : ContentView
                     if (dayModels.Count > _Index)
                     {
                         cvDays.ScrollTo(index: _Index, position: ScrollToPosition.MakeVisible, animate: true);
-                        var _dayModel = dayModels[_Index];
-                        cvDays.SelectedItem = _dayModel;
+                        cvDays.SelectedItem = dayModels[_Index];
                         // Resets the trigger so a later true value raises the property change
                         // again.
                         ToggleScroll = false;
