@@ -412,7 +412,7 @@ public partial class CustomButton : Border
             else
             {
                 stMain.Padding = _oldPadding;
-                Srink();
+                Expand();
             }
             lText.IsVisible = !lText.IsVisible;
         }
@@ -439,9 +439,9 @@ public partial class CustomButton : Border
         // so an early run animates from and back to a width of 0.
         Animations.CustomAnimation(this, "Collapse", x => WidthRequest = x, _oldWithd, Height - 10);
     }
-    private void Srink()
+    private void Expand()
     {
-        Animations.CustomAnimation(this, "Shrink", x => WidthRequest = x, Height - 10, _oldWithd);
+        Animations.CustomAnimation(this, "Expand", x => WidthRequest = x, Height - 10, _oldWithd);
     }
 
     /// <summary>
