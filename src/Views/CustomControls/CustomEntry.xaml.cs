@@ -17,21 +17,21 @@ public partial class CustomEntry : ContentView
 
 	private static void OnErrorTextPropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
 	{
-		var clientListItemView = (CustomEntry)bindable;
+		var customEntry = (CustomEntry)bindable;
 		// A null value leaves the error display unchanged. Only whitespace or empty text hides it.
-		if (newvalue != null && clientListItemView != null)
+		if (newvalue != null && customEntry != null)
 		{
 			string errorText = (string)newvalue;
 			if (!string.IsNullOrWhiteSpace(errorText))
 			{
-				clientListItemView.bError.IsVisible = true;
-				clientListItemView.stError.IsVisible = true;
-				clientListItemView.lError.Text = errorText;
+				customEntry.bError.IsVisible = true;
+				customEntry.stError.IsVisible = true;
+				customEntry.lError.Text = errorText;
 			}
 			else
 			{
-				clientListItemView.bError.IsVisible = false;
-				clientListItemView.stError.IsVisible = false;
+				customEntry.bError.IsVisible = false;
+				customEntry.stError.IsVisible = false;
 			}
 		}
 	}
@@ -42,18 +42,18 @@ public partial class CustomEntry : ContentView
 	}
 	private static void OnTitlePropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
 	{
-		var clientListItemView = (CustomEntry)bindable;
-		if (newvalue != null && clientListItemView != null)
+		var customEntry = (CustomEntry)bindable;
+		if (newvalue != null && customEntry != null)
 		{
 			string title = (string)newvalue;
 			if (!string.IsNullOrWhiteSpace(title))
 			{
-				clientListItemView.lTitle.IsVisible = true;
-				clientListItemView.lTitle.Text = title;
+				customEntry.lTitle.IsVisible = true;
+				customEntry.lTitle.Text = title;
 			}
 			else
 			{
-				clientListItemView.lTitle.IsVisible = false;
+				customEntry.lTitle.IsVisible = false;
 			}
 		}
 	}
@@ -64,18 +64,18 @@ public partial class CustomEntry : ContentView
 	}
 	private static void OnIconPropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
 	{
-		var clientListItemView = (CustomEntry)bindable;
-		if (newvalue != null && clientListItemView != null)
+		var customEntry = (CustomEntry)bindable;
+		if (newvalue != null && customEntry != null)
 		{
-			string iconType = (string)newvalue;
-			if (!string.IsNullOrWhiteSpace(iconType))
+			string icon = (string)newvalue;
+			if (!string.IsNullOrWhiteSpace(icon))
 			{
-				clientListItemView.lIcon.IsVisible = true;
-				clientListItemView.lIcon.Text = iconType;
+				customEntry.lIcon.IsVisible = true;
+				customEntry.lIcon.Text = icon;
 			}
 			else
 			{
-				clientListItemView.lIcon.IsVisible = false;
+				customEntry.lIcon.IsVisible = false;
 			}
 		}
 	}
