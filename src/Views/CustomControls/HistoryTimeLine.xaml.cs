@@ -18,14 +18,14 @@ public partial class HistoryTimeLine : ContentView
 
     private static void OnItemSourcePropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
     {
-        var Visit = (HistoryTimeLine)bindable;
+        var timeLine = (HistoryTimeLine)bindable;
         // A null source is ignored, so clearing the binding leaves the CollectionView showing the
         // previous list.
-        if (newvalue != null && Visit != null)
+        if (newvalue != null && timeLine != null)
         {
 			var val = (ObservableCollection<VisitProductsModel>)newvalue;
 
-			Visit.cv.ItemsSource = val;
+			timeLine.cv.ItemsSource = val;
         }
     }
 
@@ -37,14 +37,14 @@ public partial class HistoryTimeLine : ContentView
 
     private static void OnIsRefreshingPropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
     {
-        var Cat = (HistoryTimeLine)bindable;
+        var timeLine = (HistoryTimeLine)bindable;
         // A bool is never null, so every change reaches the RefreshView, including setting it back
         // to false to end the spinner.
-        if (newvalue != null && Cat != null)
+        if (newvalue != null && timeLine != null)
         {
 			var val = (bool)newvalue;
 
-			Cat.rv.IsRefreshing = val;
+			timeLine.rv.IsRefreshing = val;
         }
     }
 
@@ -56,13 +56,13 @@ public partial class HistoryTimeLine : ContentView
 
     private static void OnRefreshCommandPropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
     {
-        var Rv = (HistoryTimeLine)bindable;
+        var timeLine = (HistoryTimeLine)bindable;
         // A null command is ignored, so the RefreshView keeps the previous command.
-        if (newvalue != null && Rv != null)
+        if (newvalue != null && timeLine != null)
         {
             var val = (ICommand)newvalue;
 
-            Rv.rv.Command = val;
+            timeLine.rv.Command = val;
         }
     }
 
