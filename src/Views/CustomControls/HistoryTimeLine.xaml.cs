@@ -23,9 +23,7 @@ public partial class HistoryTimeLine : ContentView
         // previous list.
         if (newvalue != null && timeLine != null)
         {
-			var val = (ObservableCollection<VisitProductsModel>)newvalue;
-
-			timeLine.cv.ItemsSource = val;
+			timeLine.cv.ItemsSource = (ObservableCollection<VisitProductsModel>)newvalue;
         }
     }
 
@@ -42,9 +40,7 @@ public partial class HistoryTimeLine : ContentView
         // to false to end the spinner.
         if (newvalue != null && timeLine != null)
         {
-			var val = (bool)newvalue;
-
-			timeLine.rv.IsRefreshing = val;
+			timeLine.rv.IsRefreshing = (bool)newvalue;
         }
     }
 
@@ -60,9 +56,7 @@ public partial class HistoryTimeLine : ContentView
         // A null command is ignored, so the RefreshView keeps the previous command.
         if (newvalue != null && timeLine != null)
         {
-            var val = (ICommand)newvalue;
-
-            timeLine.rv.Command = val;
+            timeLine.rv.Command = (ICommand)newvalue;
         }
     }
 
