@@ -88,8 +88,7 @@ public partial class Header : Border
         // set in XAML.
         if (newvalue != null && view != null)
         {
-            string str = (string)newvalue;
-            view.lTitle.Text = str;
+            view.lTitle.Text = (string)newvalue;
         }
     }
     public string Title
