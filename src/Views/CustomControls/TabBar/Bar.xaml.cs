@@ -177,9 +177,7 @@ public partial class Bar : Grid
         if (string.IsNullOrEmpty(initials))
             initials += "- -";
 
-        var source = page.GetImage(initials);
-
-        avatarImage.Source = source;
+        avatarImage.Source = page.GetImage(initials);
     }
 
     /// <summary>
