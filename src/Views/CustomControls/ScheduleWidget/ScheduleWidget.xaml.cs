@@ -91,37 +91,37 @@ public partial class ScheduleWidget : ContentView
 		this.mainG.Children.Clear();
 		var w = this.mainG.Width;
 		ReservationModel prevContent = null;
-		double токМаржин = 0;
-		var Converted = this.ScheduleContnet.OrderBy(x => x.Date);
-		foreach (var content in Converted)
+		double leftOffset = 0;
+		var sorted = this.ScheduleContnet.OrderBy(x => x.Date);
+		foreach (var content in sorted)
 		{
 			// Measured from the top of the first hour, as the hour rows and the time line are.
 			var ustartDuration = UtcToLocalTime.GetLocal(content.Date) - this._firstHour.Value.Date.AddHours(this._firstHour.Value.Hour);
 			// The scale is 70 px per hour. A 90-minute booking is 105 px tall.
 			var pixles = 70d / 60d;
-			var uMaxLeft = pixles * ustartDuration.TotalMinutes;
+			var uTop = pixles * ustartDuration.TotalMinutes;
 			var uDuration = content.DateEnd - content.Date;
 			var uHeight = uDuration.TotalMinutes * pixles;
 
-			var uWidth = w / Converted.Count(x => x.Date.Hour == content.Date.Hour);
-			// токМаржин becomes the left offset of bookings that share a start hour, so they sit
+			var uWidth = w / sorted.Count(x => x.Date.Hour == content.Date.Hour);
+			// leftOffset becomes the left offset of bookings that share a start hour, so they sit
 			// side by side. It is reset to 0 for the first booking and whenever the hour changes.
 			// With w = 300 and three bookings at 9:xx, each is 100 wide at offsets 0, 100 and 200.
-			токМаржин += uWidth;
+			leftOffset += uWidth;
 
 			if (prevContent == null)
 			{
-				токМаржин = 0;
+				leftOffset = 0;
 			}
 			else
 			{
 				if (prevContent.Date.Hour != content.Date.Hour)
 				{
-					токМаржин = 0;
+					leftOffset = 0;
 				}
 			}
 
-			this.mainG.Children.Add(new ScheduleWidgetContent(content, new Thickness(токМаржин, uMaxLeft, 0, 0), uHeight, uWidth));
+			this.mainG.Children.Add(new ScheduleWidgetContent(content, new Thickness(leftOffset, uTop, 0, 0), uHeight, uWidth));
 
 			prevContent = content;
 		}
