@@ -25,10 +25,10 @@ public partial class HistoryTabs : ContentView
     /// </summary>
     private static async void OnIsCheckedPropertyPropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
     {
-        HistoryTabs pCard = (HistoryTabs)bindable;
-        if (newvalue != null && pCard != null)
+        HistoryTabs tabs = (HistoryTabs)bindable;
+        if (newvalue != null && tabs != null)
         {
-            await pCard.ChangeChecked();
+            await tabs.ChangeChecked();
         }
     }
 
