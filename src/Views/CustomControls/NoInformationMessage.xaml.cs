@@ -62,15 +62,15 @@ public partial class NoInformationMessage : Grid
     private static void OnActionPropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
     {
         // The hard cast throws if this handler is ever attached to another bindable type.
-        var strip = (NoInformationMessage)bindable;
+        var message = (NoInformationMessage)bindable;
 
         // A null command is ignored, so clearing Action leaves the button bound to the previous
         // command; hide it with IsButtonVisible instead.
-        if (newvalue != null && strip is not null)
+        if (newvalue != null && message is not null)
         {
             // The button's command is set only here, so a command given to bAction directly is
             // replaced the next time Action changes.
-            strip.bAction.Command = (ICommand)newvalue;
+            message.bAction.Command = (ICommand)newvalue;
         }
     }
 
