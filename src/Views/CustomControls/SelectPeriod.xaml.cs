@@ -226,11 +226,10 @@ public partial class SelectPeriod : ContentPage
 
 				// The weekend flag uses the raw DayOfWeek, so Sunday is 0 and Saturday is 6 in any
 				// culture.
-				DayModel day = new DayModel(dt, item == 0 || item == 6)
+				_days.Add(new DayModel(dt, item == 0 || item == 6)
 				{
 					IsEnabled = dt.Date > DateTime.Now.Date && dt.Date <= _endDateOfMark.Date,
-				};
-				_days.Add(day);
+				});
 			}
 
 			// Runs only after the whole list is built.
