@@ -19,8 +19,8 @@ namespace ElroTor.Views.CustomControls
             canvas.StrokeSize = 15;
 
             float spacing = 40;
-            float width = (float)dirtyRect.Width;
-            float height = (float)dirtyRect.Height;
+            float width = dirtyRect.Width;
+            float height = dirtyRect.Height;
 
             // Comenzamos a dibujar líneas diagonales
             for (float x = -height; x < width; x += spacing)
