@@ -37,17 +37,17 @@ public class ProgressArc : IDrawable
             return;
         }
 
-        PathF cieplaFillPath = new PathF();
+        PathF fillPath = new PathF();
         // Starting and ending at the centre makes the fill a pie slice rather than a chord
         // segment.
-        cieplaFillPath.MoveTo(centerX, centerY);
+        fillPath.MoveTo(centerX, centerY);
 
-        cieplaFillPath.AddArc(centerX - radius, centerY - radius, radius * 2.0f, radius * 2.0f, start_angle, end_angle, true);
+        fillPath.AddArc(centerX - radius, centerY - radius, radius * 2.0f, radius * 2.0f, start_angle, end_angle, true);
 
-        cieplaFillPath.LineTo(centerX, centerY);
+        fillPath.LineTo(centerX, centerY);
 
         canvas.FillColor = Services.Resources.Get<Color>("AlwaysWhite");
-        canvas.FillPath(cieplaFillPath);
+        canvas.FillPath(fillPath);
 
         canvas.StrokeColor = Colors.Transparent;
         canvas.StrokeSize = 0.0f;
