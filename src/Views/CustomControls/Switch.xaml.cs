@@ -80,7 +80,7 @@ public partial class Switch : Grid
         if (newvalue != null && Switch != null)
         {
             // A null command is ignored, so the previous tap command stays attached.
-            Switch.TabGuesture.Command = ((ICommand)newvalue);
+            Switch.TapGesture.Command = ((ICommand)newvalue);
         }
     }
 
