@@ -4,7 +4,7 @@ using ElroTor.Resources.Language;
 using ElroTor.Services;
 using ElroTor.ViewModels;
 using ElroTor.Views.CustomControls;
-using PanCardView.EventArg;
+using PanCardView.EventArgs;
 
 namespace ElroTor.Views;
 

@@ -133,8 +133,8 @@ namespace PanCardView.Extensions
 	public static class ExtensionsNamespace { }
 }
 
-namespace PanCardView.EventArg
+namespace PanCardView.EventArgs
 {
-	/// <summary>Anchors the namespace (the app's spelling of it), which the app imports without using anything from it.</summary>
-	public static class EventArgNamespace { }
+	/// <summary>Anchors the namespace, which the app imports without using anything from it.</summary>
+	public static class EventArgsNamespace { }
 }
