@@ -36,7 +36,7 @@ namespace ElroTor.Views
             if (info != null)
             {
                 // The URL is built by appending to BaseUrl, so BaseUrl must end with a slash.
-                WebPortalView viewWeb = new((string)$"{info.BaseUrl}account/IndexV2?nameSpace={info.Namespace}&gymId={info.GymId}&registerView=true");
+                WebPortalView viewWeb = new($"{info.BaseUrl}account/IndexV2?nameSpace={info.Namespace}&gymId={info.GymId}&registerView=true");
                 await Navigation.PushModalAsync(viewWeb);
             }
         }
