@@ -71,8 +71,7 @@ public partial class SuccessfulEmailView : ContentPage
         {
             // Any failure opening mail, including an unsupported platform, is caught and shown as
             // a short toast.
-            var ei = new OpenImplementation();
-            ei.OpenMail();
+            new OpenImplementation().OpenMail();
         }
         catch
         {
