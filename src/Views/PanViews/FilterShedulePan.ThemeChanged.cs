@@ -25,7 +25,7 @@ public partial class FilterShedulePan : ContentPage
     {
         if (Application.Current != null)
         {
-            // Detaches the same handler the constructor attached, under the same null check.
+            // Detaches the theme handler, should anything have attached it.
             Application.Current.RequestedThemeChanged -= Current_RequestedThemeChanged;
         }
     }
