@@ -3,8 +3,8 @@ namespace AlohaKit.Animations
 {
 	public class FlipAnimation
 	{
-		/// <summary>Left and Right as in AlohaKit; RightToLeft is the app's own value (MembershipViewPan).</summary>
-		public enum FlipDirection { Left, Right, RightToLeft }
+		/// <summary>Left and Right as in AlohaKit.</summary>
+		public enum FlipDirection { Left, Right }
 	}
 }
 

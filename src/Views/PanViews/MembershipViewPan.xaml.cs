@@ -18,6 +18,6 @@ public partial class MembershipViewPan : ContentPage
     {
         // Runs on Loaded rather than in the constructor, so the card exists on screen before it
         // flips into view.
-        await Animations.Flip(Card, FlipAnimation.FlipDirection.RightToLeft,"500");
+        await Animations.Flip(Card, FlipAnimation.FlipDirection.Right,"500");
     }
 }
