@@ -7,9 +7,3 @@ namespace AlohaKit.Animations
 		public enum FlipDirection { Left, Right }
 	}
 }
-
-namespace AlohaKit.Animations.Enums
-{
-	/// <summary>Anchors the namespace, which the app imports without using anything from it.</summary>
-	public static class EnumsNamespace { }
-}
