@@ -43,8 +43,7 @@ public partial class NoConfirmedEmailView : ContentPage
         try
         {
 
-            OpenImplementation myClass = new OpenImplementation();
-            myClass.OpenMail();
+            new OpenImplementation().OpenMail();
         }
         catch
         {
