@@ -3,13 +3,7 @@ namespace AlohaKit.Animations
 {
 	public class FlipAnimation
 	{
-		/// <summary>Left and Right as in AlohaKit; RightToLeft is the app's own value (MembershipViewPan).</summary>
-		public enum FlipDirection { Left, Right, RightToLeft }
+		/// <summary>Left and Right as in AlohaKit.</summary>
+		public enum FlipDirection { Left, Right }
 	}
-}
-
-namespace AlohaKit.Animations.Enums
-{
-	/// <summary>Anchors the namespace, which the app imports without using anything from it.</summary>
-	public static class EnumsNamespace { }
 }
